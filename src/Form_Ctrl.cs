@@ -1,0 +1,1318 @@
+using System;
+using System.Collections;
+using System.Runtime.InteropServices;
+using System.Security.Permissions;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Timers;
+using System.Windows.Forms;
+using System.Management;
+
+// ******************************************
+//   ターンテーブルコントローラー制御フォーム
+// ******************************************
+namespace D_Meter
+{
+    public partial class Form_Ctrl : Form
+    {
+        #region ----- NATIVE -----
+
+        // ***** NATIVE *****
+        [DllImport("user32.dll", SetLastError = true, CharSet = CharSet.Auto)] public static extern int PostMessage(IntPtr hWnd, uint Msg, uint wParam, uint lParam);
+        [DllImport("user32.dll", SetLastError = true, CharSet = CharSet.Auto)] public static extern int SendMessage(IntPtr hWnd, uint Msg, uint wParam, uint lParam);
+        // ***** Native API *****
+        [DllImport("user32.dll", SetLastError = true, CharSet = CharSet.Auto)] public static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
+        #endregion
+        Class_Com m_cCom;
+
+        // ******************************************
+        // Windowメッセージ受信
+        // *****************************************
+        protected override void WndProc(ref Message m)
+        {
+            // 閉じる指示は無視する
+            if( m.Msg == Class_Functions.WM_SYSCOMMAND )
+            {
+                // 閉じる指示(SC_CLOSE)?
+                if( m.WParam.ToInt32() == 0xF060 )
+                    return;
+            }
+
+            // アプリケーションで使用するWindowメッセージ
+            if( (m.Msg >= Class_Functions.WM_USER) && (m.Msg <= (Class_Functions.WM_USER+0x100)) )
+            {
+                switch( m.Msg )
+                {
+                    // ***** SendMessageWの発行を受けたらData Readシーケンス開始
+                    case 0x400:     // データリード要求
+                        PROC_Req_Data_Read(m);
+                        break;
+
+                    case 0x450:     // データ消去要求
+                        PROC_Req_Data_Delete(m);
+                        // A delete request that arrives through SendMessage hands 100 back to the
+                        // sender as the call's result. The actual outcome comes later as
+                        // WM_RESPONSE_DATA_DELETE.
+                        m.Result = (System.IntPtr)100;
+                        break;
+
+                    // ***** ステータスリード処理
+                    case 0x470:     // ステータス要求
+                        PROC_Req_Status_Read(m);
+                        break;
+
+                    case 0x472:     // 終了要求
+                        PROC_Req_Exit(m);
+                        break;
+
+                    case 0x404:     // データライト要求
+                        PROC_Req_Data_Write();
+                        break;
+                    default:
+                        Class_Functions.MyErrMesBox("Form_Ctrl:WndProc: Illegal MsgNo Receve: 0x",m.Msg.ToString("x4"));
+                        break;
+                }
+                return;
+            }
+            else
+            {
+                // DefWndProcを呼び出す
+                base.WndProc(ref m);
+            }
+
+            return;
+        }
+        private Thread m_WorkSd;
+        /// <summary>
+        /// Sequence step run by WorkThread: 0 and 1 are read, 3 is delete, and 99 is idle. Requests
+        /// are accepted only while it is 99, and the status request reports this value as it
+        /// stands.
+        /// </summary>
+        private int m_StepNo = 99;
+
+        // ***** リードバッファ *****
+        // STX..ETX 
+        public byte[] m_RdData = new byte[8192];
+
+        // ***** COM受信バッファ *****
+        private byte[] m_TmpRdData = new byte[8192];
+
+        // ***** PickUpDataにてデータ抽出 *****
+        private int m_RdPtr = 0;
+        private byte m_StxDetectFlg = 0;
+        /// <summary>
+        /// The exit handshake uses this flag: WorkThread sets it to 1 while running, the exit
+        /// request sets it to 0, and the thread writes 99 as its last act.
+        /// </summary>
+        private byte m_ThRunFlg = 0;
+
+        // ***** 各種時間用タイマー (updateはTick毎に実施) *****
+        private long[] m_CtlTimer = new long[10];
+        private System.Timers.Timer m_SystemTimer = new System.Timers.Timer();
+
+        // ***** データ取得要求元 *****
+        private IntPtr m_Read_hWnd_Save= default(IntPtr);
+        private IntPtr m_Del_hWnd_Save = default(IntPtr);
+
+        private System.Windows.Forms.CheckBox[] ChkBoxArray = new System.Windows.Forms.CheckBox[10];          // チェックボックス
+
+
+        #region ----- 外部参照用関数 -----
+        // ******************************************
+        //  仮想WindowCreateParams
+        // ******************************************
+        protected override System.Windows.Forms.CreateParams CreateParams
+        {
+            [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand,Flags = System.Security.Permissions.SecurityPermissionFlag.UnmanagedCode)]
+            get {
+                // Form表示を最小化にする
+                CreateParams srtcPara = base.CreateParams;
+
+                // 仮想的なWindow属性セット
+                srtcPara.ExStyle = (int)Class_Functions.WinExValType.WS_EX_TOOLWINDOW;
+                srtcPara.Style = unchecked((int)0x90090000);
+
+                // WindowのサイズをZEROにする
+                srtcPara.Width = 0;
+                srtcPara.Height = 0;
+
+                return srtcPara;
+            }
+        }
+
+        // ***** From 引っ張ってくる *****
+        private Form_Main m_FrmMain;
+
+        #endregion
+ 
+
+        // ******************************************
+        //  From_Main LoadEvent
+        // ******************************************
+        private void Form_Ctrl_Load(object sender, EventArgs e)
+        {
+            // ***** ステータス初期化 *****
+            Interlocked.Exchange(ref m_StepNo, 99);
+
+            // ***** シーケンス制御用スレッド起動 *****
+            m_WorkSd = new Thread(new ThreadStart(this.WorkThread));
+            m_WorkSd.Start();
+ 
+            // ***** システムタイマー初期化 *****
+            m_SystemTimer.Elapsed += new System.Timers.ElapsedEventHandler(OnElapsedTimersTimer);
+            m_SystemTimer.Interval = (double)100; // 100mSec
+            m_SystemTimer.Start(); // 開始
+
+            // The port object must exist before AutoComOpen, which opens and probes ports through
+            // it.
+            m_cCom = new Class_Com();
+
+            // When no port passes the handshake, the user is told and the main form gets
+            // WM_RETRY_ERROR_SET with RETRY_ERR_COM_OPEN. This form stays running, and a later
+            // read request retries the search.
+            if( AutoComOpen() == 0 )
+            {
+                string DlgText = "接続が確認できませんでした。\n\r" +
+                                 "D-Meterの電源が入っていないことを確認し、\n\r" +
+                                 "USBケーブルを差し込み直してください。\n\r\n\r" +
+                                 "Connection failed.\n\r" +
+                                 "Please make sure to turn off the D-Meter\n\r" +
+                                 "and reconnect the USB cable.";
+
+                System.Windows.Forms.DialogResult Rslt = System.Windows.Forms.MessageBox.Show(DlgText,
+                                                                                              "接続エラー",
+                                                                                              System.Windows.Forms.MessageBoxButtons.OK,
+                                                                                              System.Windows.Forms.MessageBoxIcon.Error);
+                // エラー通知
+                IntPtr hWnd = m_FrmMain.Handle;
+                uint Msg = (uint)WmUserCode.WM_RETRY_ERROR_SET;
+                uint wParam = (uint)RetryErrorCode.RETRY_ERR_COM_OPEN;
+                uint lParam = (uint)this.Handle;
+                int Rtn = Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam);
+                if( Rtn != 1 )
+                {
+                    Class_Functions.MyErrMesBox("エラー送信でエラーが発生しました。", "[Retry Error]");
+                    return;
+                }
+
+
+            }
+
+        }
+
+        // ******************************************
+        // COMポート自動検索
+        // ******************************************
+        private int AutoComOpen()
+        {
+            int Index;
+            string ComName;
+            int i;
+            int k = -1;
+            int d = -1;
+            string[] DevNameBt = null;
+            string[] UsedComName = null;
+            
+            int TmpCode = 0;
+
+            try
+            {
+                // ***** デバイスハードウエア名取得 *****
+                if( (DevNameBt = GetDeviceNames()) == null )
+                {
+                    return 0;
+                }
+
+                // ***** 記憶領域確保 *****
+                UsedComName = new string[(DevNameBt.Length + 2)];
+                for( i = 0; i < UsedComName.Length; i++ )
+                {
+                    UsedComName[i] = null;
+                }
+
+                TmpCode = 0;
+
+                // ***** 前回つながっていたCOM PortNameｦ *****
+                UsedComName[TmpCode++] = Class_Functions.m_PortName;
+
+                for( i = 0; i < DevNameBt.Length; i++ )
+                {
+                    Index = DevNameBt[i].IndexOf("Silicon Labs CP210x");
+                    if( Index >= 0 )
+                    {
+                        if( (ComName = GetComName(DevNameBt[i])) != null )
+                        {
+                            UsedComName[TmpCode++] = ComName;
+                            k = i;
+                            break;
+                        }
+                    }
+                }
+
+                // ***** 前回つながっていたCOM PortNameｦ *****
+                for( i = 0; i < DevNameBt.Length; i++ )
+                {
+                    Index = DevNameBt[i].IndexOf(UsedComName[0]);
+                    if( Index > 0 )
+                    {
+                        d = i;
+                        break;
+                    }
+                }
+
+                // ***** ComNameを取ってくる *****
+                for( i = 0; i < DevNameBt.Length; i++ )
+                {
+                    // Skips the CP210x device (k) and the last-used device (d), since they are
+                    // already in the list.
+                    if( i == k || i == d )
+                    {
+                        continue;
+                    }
+
+                    if( (ComName = GetComName(DevNameBt[i])) != null )
+                    {
+                        UsedComName[TmpCode++] = ComName;
+                    }
+                }
+
+                // ***** 順番に確認 *****
+                for( i = 0; i < UsedComName.Length; i++ )
+                {
+                    // COM Open
+                    if( ManualComOpen(UsedComName[i]) == 1 )
+                    {
+                        return 1;
+                    }
+                }
+
+                return 0;
+
+            }
+            catch( System.Exception Err )
+            {
+                Class_Functions.DebugOut("例外発生 ", Err.Message);
+            }
+
+            return 0;
+        }
+
+        // ******************************************
+        // COMポート手動Open
+        // ******************************************
+        private int ManualComOpen(string _ComName)
+        {
+            if( m_cCom.ComOpen(_ComName) == 1 )
+            {
+                // (ここからJIGチェック)
+                if( CertificateCheck() == 0 )
+                {
+                    m_cCom.ComClose();
+                }
+                else
+                {
+                    Class_Functions.m_PortName = _ComName;
+                    return 1;
+                }
+            }
+
+            return 0;
+        }
+
+
+        // ******************************************
+        // JIGチェック
+        // ******************************************
+        private int CertificateCheck()
+        {
+            long Time;
+            int Num;
+            int TimeOut = 0;
+            int j;
+            byte[] RxBf = new byte[20];
+
+            // Any bytes already waiting on the port are read and dropped, so an old reply is not
+            // taken as the handshake answer.
+            m_cCom.ComRecv(m_TmpRdData);
+
+            byte[] SndBf = new byte[3];
+
+            // ***** コマンド作成 *****
+            SndBf[0] = Define_System.STX;
+            SndBf[1] = 0x01;
+            SndBf[2] = Define_System.ETX;
+
+            // ***** 送信 *****
+            if( m_cCom.ComSend(SndBf, SndBf.Length) == 0 )
+            {
+                return 0;
+            }
+
+            TimerSet(1, 20);
+
+            // The loop polls the port with no sleep. Only the timer tick ends it if the expected
+            // reply never arrives.
+            while( true )
+            {
+                if( (Time = TimerRead(1)) == 0 )
+                {
+                    break;
+                }
+
+                // ***** COM Port受信 *****
+                if( (Num = m_cCom.ComRecv(m_TmpRdData)) > 0 )
+                {
+                    // ***** 受信データ保存 *****
+                    for( j = 0; j < Num; j++ )
+                    {
+                        RxBf[TimeOut++] = m_TmpRdData[j];
+                    }
+                    // Only the first four bytes collected are compared. Bytes that arrive after a
+                    // different reply do not shift the check.
+                    if( TimeOut >= 4 )
+                    {
+                        if( RxBf[0] == 2 && RxBf[1] == 0x55 && RxBf[2] == 0xAA && RxBf[3] == 3 )
+                        {
+                            return 1;
+                        }
+                    }
+
+
+                }
+            }
+            return 0;
+        }
+
+
+        // ******************************************
+        //  ポート名検索
+        // ******************************************
+        private String GetComName(String _str)
+        {
+            int i;
+            int Index;
+            string ComName = null;
+            string Wk;
+            byte[] ConvBf = new byte[5];
+
+            try
+            {
+                // ***** COMｦ表検索 *****
+                if( (Index = _str.IndexOf("(COM")) > 0 )
+                {
+                    for( i = 1; i < 6; i++ )
+                    {
+                        Wk = _str.Substring((Index + i), 1);
+                        if( Wk == ")" )
+                        {
+                            break;
+                        }
+                        else
+                        {
+                            ComName += Wk;
+                        }
+                    }
+                }
+
+            }
+            catch( System.Exception Err )
+            {
+                ComName = null;
+                Class_Functions.DebugOut("例外発生 ", Err.Message);
+            }
+            return ComName;
+        }
+
+        public Form_Ctrl(Form_Main _fm)
+        {
+            InitializeComponent();
+            m_FrmMain = _fm;
+        }
+
+        ~Form_Ctrl()
+        {
+        }
+
+
+        // ******************************************
+        // 画面終了要求
+        // ******************************************
+        private void PROC_Req_Exit(System.Windows.Forms.Message _m)
+        {
+            // ***** システムタイマー停止 *****
+            m_SystemTimer.Stop();
+
+            // ***** タイマーイベント解除 *****
+            m_SystemTimer.Elapsed -= new System.Timers.ElapsedEventHandler(OnElapsedTimersTimer);
+
+            // ***** ワークスレッド終了 *****
+            if( m_ThRunFlg == 1 )
+            {
+                // ***** ワークスレッド終了 *****
+                m_ThRunFlg = 0;
+                // Waits for WorkThread to finish its current pass and write 99. A pass sleeps 300
+                // ms, so this can take one 300 ms cycle or more.
+                while( m_ThRunFlg != 99 )
+                {
+                    Thread.Sleep(300);
+                }
+            }
+
+            // ***** COMポートClose *****
+            if( m_cCom != null )
+            {
+                if(m_cCom.m_PortEnable == 1)
+                {
+                    // The port is closed only after the thread has stopped, so the port is never
+                    // closed while a sequence is using it.
+                    m_cCom.m_ComPort.Close();
+                }
+            }
+
+            // ***** 終了 *****
+            this.Close();
+        }
+
+
+        // ******************************************
+        // manager用
+        // ******************************************
+        private void PROC_Req_Data_Read(Message _m)
+        {
+            uint Msg, wParam, lParam;
+            IntPtr hWnd;
+            try
+            {
+                #region 通信ポートを確認
+                // ****************************************
+                // 通信ポートを確認
+                // ****************************************
+                if (m_cCom.m_PortEnable == 0)
+                {
+                    if( AutoComOpen() == 0 )
+                    {
+                        // ***** 受信した時のために返信 *****
+                        hWnd = _m.LParam;
+                        Msg = (uint)WmUserCode.WM_RESPONSE_DATA_READ;
+                        wParam = (uint)DataReadResCode.DATA_READ_RES_PORT_ERR;
+                        lParam = (uint)this.Handle;
+                        if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                        {
+                            Class_Functions.MyErrMesBox("データリード応答送信(Port Not Open)でエラーが発生しました。", "[Retry Error]");
+                            return;
+                        }
+                    }
+                }
+                #endregion
+                #region Sequence Process
+                // ****************************************
+                // Sequence Process
+                // ****************************************
+                if (m_StepNo != 99)
+                {
+                    // ***** Seqシーケンス走行中は洗濯出来ませんを返す *****
+                    hWnd = _m.LParam;
+                    Msg = (uint)WmUserCode.WM_RESPONSE_DATA_READ;
+                    wParam = (uint)DataReadResCode.DATA_READ_RES_SEQ_BUSY;
+                    lParam = 0;
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    {
+                        Class_Functions.MyErrMesBox("データリード応答送信(Seq. Busy)でエラーが発生しました。", "[Retry Error]");
+                        return;
+                    }
+                }
+                else
+                {
+                    // ***** ResponceWindowsを保存 *****
+                    m_Read_hWnd_Save = _m.LParam;
+
+                    // ************************
+                    // ***** Start Sequence 
+                    // ************************
+                    Interlocked.Exchange(ref m_StepNo, 0);
+                }
+
+                #endregion
+            }
+            catch (System.Exception Err)
+            {
+                Class_Functions.DebugOut("例外発生 ", Err.Message);
+            }
+            finally
+            {
+            }
+            return;
+        }
+
+        // ******************************************
+        // データ消去依頼
+        // ******************************************
+        private void PROC_Req_Data_Delete(System.Windows.Forms.Message _m)
+        {
+            uint Msg, wParam, lParam;
+            IntPtr hWnd;
+
+            try
+            {
+                // ****************************************
+                // Sequence Process
+                // ****************************************
+                if (m_StepNo != 99)
+                {
+                    // ***** Seqシーケンス走行中は洗濯出来ませんを返す *****
+                    hWnd = _m.LParam;
+                    Msg = (uint)WmUserCode.WM_RESPONSE_DATA_DELETE;
+                    wParam = (uint)DataDeleteResCode.DATA_DELETE_RES_SEQ_BUSY;
+                    lParam = (uint)this.Handle;
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    {
+                        Class_Functions.MyErrMesBox("データ消去応答送信(Seq. Busy)でエラーが発生しました。", "[Retry Error]");
+                        return;
+                    }
+                }
+                else
+                {
+                    // ***** ResponceWindowsを保存 *****
+                    m_Del_hWnd_Save = _m.LParam;
+
+                    // ************************
+                    // ***** Start Sequence 
+                    // ************************
+                    Interlocked.Exchange(ref m_StepNo, 3);
+                }
+            }
+            catch (System.Exception Err)
+            {
+                Class_Functions.DebugOut("例外発生 ", Err.Message);
+            }
+            finally
+            {
+            }
+            return;
+
+        }
+
+        // ******************************************
+        // Status要求
+        // ******************************************
+        private void PROC_Req_Status_Read(System.Windows.Forms.Message _m)
+        {
+            try
+            {
+                // ***** Sequence実行状態をレスポンス *****
+                IntPtr hWnd = _m.LParam;
+                uint Msg = (uint)WmUserCode.WM_STATUS_READ;
+                uint wParam = (uint)m_StepNo;
+                uint lParam = (uint)this.Handle;
+                if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                {
+                    Class_Functions.MyErrMesBox("ステータス応答送信でエラーが発生しました。", "[Retry Error]");
+                    return;
+                }
+            }
+            catch (System.Exception Err)
+            {
+                Class_Functions.DebugOut("例外発生 ", Err.Message);
+            }
+            finally
+            {
+            }
+            return;
+        }
+        // ******************************************
+        // チェック状態調査
+        // ******************************************
+        private void ChkBoxSet()
+        {
+        }
+
+        // ******************************************
+        // データライト処理
+        // ******************************************
+        private void PROC_Req_Data_Write()
+        {
+            byte[] RxBf = new byte[10];
+            int i, j;
+            int TimeOut = 0;
+
+            try
+            {
+                // ********************
+                //  COM送信処理
+                // ********************
+                // ***** チェック状態調査 *****
+                ChkBoxSet();
+
+                // ***** 書き込みをするブロックを確認		*****
+                for (i = 0; i < 10; i++)
+                {
+                    if (ChkBoxArray[i].Checked == true)
+                    {
+                        if (MessageBox.Show("ブロック" + i.ToString() + " を書き込みます", "",
+                            MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.No)
+                            return;
+                        break;
+                    }
+                }
+                // The loop reaches 10 only when no box is checked.
+                if (i == 10)
+                {
+                    MessageBox.Show("チェックがありません。");
+                    return;
+                }
+                // ***** 受信バッファ先Clear *****
+                m_cCom.ComRecv(m_TmpRdData);
+
+                byte[] SndBf = new byte[4];
+
+                // ***** コマンド作成 *****
+                SndBf[0] = Define_System.STX;
+                SndBf[1] = 0x30;
+                // ***** ブロック番号 *****
+                SndBf[2] = (byte)i;
+                SndBf[3] = Define_System.ETX;
+
+                if (m_cCom.ComSend(SndBf, SndBf.Length) == 0)
+                {
+                    return;
+                }
+
+                // 参考に推測値50Tick(100mSec単位)でTimerｦ掛ける
+                TimerSet(0, 50);
+
+                int _ret;
+                while (true)
+                {
+                    // ***** リードタイマー待ち *****
+                    if (TimerRead(0) == 0)
+                    {
+                        _ret = 0;
+                        break;
+                    }
+
+                    // ***** COM Port受信 *****
+                    if ((_ret = m_cCom.ComRecv(m_TmpRdData)) > 0)
+                    {
+                        for (j = 0; j < _ret; j++)
+                        {
+                            RxBf[TimeOut++] = m_TmpRdData[j];
+                        }
+                        if (TimeOut >= 4)
+                        {
+                            // ***** NG *****
+                            if (RxBf[0] == 2 && RxBf[1] == 'N' && RxBf[2] == 'G' && RxBf[3] == 3)
+                            {
+                                _ret = 0;
+                                break;
+                            }
+                            // ***** OK *****
+                            if (RxBf[0] == 2 && RxBf[1] == 'O' && RxBf[2] == 'K' && RxBf[3] == 3)
+                            {
+                                _ret = 1;
+                                break;
+                            }
+                        }
+                    }
+                }
+                // *****　結果表示 *****
+                if (_ret == 0)
+                    MessageBox.Show("失敗しました");
+                else
+                    MessageBox.Show("成功しました");
+            }
+            catch (System.Exception Err)
+            {
+                Class_Functions.DebugOut("例外発生 ", Err.Message);
+                return;
+            }
+            finally
+            {
+            }
+            return;
+        }
+
+        #region ----- Work Control Thread -----
+
+        // ******************************************
+        //  Data Read Sequence(Work Thread)
+        // ******************************************
+        private void WorkThread()
+        {
+            byte ret = 0;
+
+            m_ThRunFlg = 1;
+            // ***** (ここまでWork thread Init) *****
+            while( m_ThRunFlg == 1)
+            {
+                switch (m_StepNo)
+                {
+                    // ******************************************
+                    // Data Read開始
+                    // ******************************************
+                    case 0:
+                        if (DataReadCmdSend() == 1)
+                        {
+                            Interlocked.Exchange(ref m_StepNo, 1);
+                        }
+                        else
+                        {
+                            Interlocked.Exchange(ref m_StepNo, 99);
+                        }
+                        break;
+                    // ******************************************
+                    // Data Read取得
+                    // ******************************************
+                    case 1:
+                        if ((ret = DataReadExe()) == 1)
+                        {
+                            Interlocked.Exchange(ref m_StepNo, 99);
+                        }
+                        else if (ret == 2)
+                        {
+                            // continue Data Read
+                        }
+                        else
+                        {
+                            Interlocked.Exchange(ref m_StepNo, 99);
+                        }
+
+                        break;
+                    // ******************************************
+                    // Data Delete開始
+                    // ******************************************
+                    case 3:
+                        // Whatever the result, the step returns to idle. The requester has already
+                        // been answered inside DataDeleteCmdSend.
+                        if (DataDeleteCmdSend() == 1)
+                        {
+                        }
+                        Interlocked.Exchange(ref m_StepNo, 99);
+                        break;
+                    // ******************************************
+                    // Data Delete
+                    // ******************************************
+                    case 4:
+
+                        Interlocked.Exchange(ref m_StepNo, 99);
+                        break;
+                    // ******************************************
+                    //  待機
+                    // ******************************************
+                    case 99:
+                        // ***** なにもしない *****
+                        break;
+                    // ******************************************
+                    //  起動からの初回動作
+                    // ******************************************
+                    case 2:
+                        // ***** なにもしない *****
+                        break;
+                    default:
+                        break;
+                }
+                // ***** 300mSec周期で処理 *****
+                Thread.Sleep(300);
+            }
+            // ***** (ここからWork thread Term) *****
+            // ***** 終了フラグをセットしてスレッド終了 *****
+            m_ThRunFlg = 99;
+            return;
+        }
+
+        // ******************************************
+        //  Data Read要求シーケンス
+        // ******************************************
+        private byte DataReadCmdSend()
+        {
+            uint Msg, wParam;
+            uint lParam;
+            IntPtr hWnd;
+            byte Rtn = 1;
+
+            try
+            {
+                // ********************
+                //  COM送信処理
+                // ********************
+                // ***** 受信バッファ先Clear *****
+                m_cCom.ComRecv(m_TmpRdData);
+
+                // Reset before sending, so PickUpData starts a fresh frame and the progress figure
+                // starts from 0.
+                m_RdPtr = 0;
+                m_StxDetectFlg = 0;
+                for (int i = 0; i < 8192; i++)
+                {
+                    m_RdData[i] = 0;
+                }
+
+                byte[] SndBf = new byte[3];
+
+                // ***** コマンド作成 *****
+                SndBf[0] = Define_System.STX;
+                SndBf[1] = 0x10;
+                SndBf[2] = Define_System.ETX;
+
+                if (m_cCom.ComSend(SndBf, SndBf.Length) == 0)
+                {
+                    // ***** 受信した時のために返信 *****
+                    hWnd = m_Read_hWnd_Save;
+                    Msg = (uint)WmUserCode.WM_RESPONSE_DATA_READ;
+                    wParam = (uint)DataReadResCode.DATA_READ_RES_PORT_SEND_ERR;
+                    lParam = 0;
+                    Rtn = 0;
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    {
+                        Class_Functions.MyErrMesBox("データリード応答送信(Port Send)でエラーが発生しました。", "[Retry Error]");
+                        return Rtn;
+                    }
+                }
+                else
+                {
+                    // ***** 戻ってくるまで時間が不明の為テキトウな値指定(50Tick) *****
+                    TimerSet(0, 50);
+                }
+
+            }
+            catch (System.Exception Err)
+            {
+                Class_Functions.DebugOut("例外発生 ", Err.Message);
+                Rtn = 0;
+            }
+            finally
+            {
+            }
+            return Rtn;
+        }
+
+        // ******************************************
+        //  Data Read取得終了確認
+        // ******************************************
+        private byte DataReadExe()
+        {
+            uint Msg, wParam;
+            uint lParam;
+            IntPtr hWnd;
+            byte Rtn = 2;
+            int num = 0;
+
+            try
+            {
+                // ***** リードタイマー待ち *****
+                if (TimerRead(0) != 0)
+                {
+
+                    for (int i = 0; i < 8192; i++)
+                    {
+                        m_TmpRdData[i] = 0;
+                    }
+
+                    // ***** COM Port受信処理 *****
+                    if ((num = m_cCom.ComRecv(m_TmpRdData)) != 0)
+                    {
+                        // ***** 次のリードタイミングをセット *****
+                        TimerSet(0, 50);
+
+                        Rtn = PickUpData(num);
+                    }
+                    // ***** ProgressBar進捗通知 *****
+                    hWnd = m_Read_hWnd_Save;
+                    Msg = (uint)WmUserCode.WM_PROG_BAR;
+                    // Progress as a percentage of frame bytes, with integer division first. For
+                    // example, 2500 bytes gives 2500/100*2 = 50, and 199 bytes gives 2. It reaches
+                    // the 100 cap at 5000 bytes.
+                    wParam = (uint)(m_RdPtr / 100 * 2);
+                    if (wParam >= 100)
+                        wParam = 100;
+                    lParam = 0;
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    {
+                        Class_Functions.MyErrMesBox("プログレスバー要求送信でエラーが発生しました。", "[Retry Error]");
+                    }
+
+
+                    if (Rtn == 1)
+                    {
+                        // ***** ProgressBar進捗通知 *****
+                        hWnd = m_Read_hWnd_Save;
+                        Msg = (uint)WmUserCode.WM_PROG_BAR;
+                        wParam = 100;
+                        lParam = 0;
+                        if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                        {
+                            Class_Functions.MyErrMesBox("プログレスバー要求送信でエラーが発生しました。", "[Retry Error]");
+                        }
+
+
+                        // ***** ファイル読み込み要求 *****
+                        hWnd = m_Read_hWnd_Save;
+                        Msg = (uint)WmUserCode.WM_RESPONSE_DATA_READ;
+                        wParam = (uint)DataReadResCode.DATA_READ_RES_END;
+                        lParam = 0;
+                        if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                        {
+                            Class_Functions.MyErrMesBox("ファイル書き込み要求送信でエラーが発生しました。", "[Retry Error]");
+                            return Rtn;
+                        }
+                    }
+
+                }
+                else
+                {
+                    Rtn = 0;
+                    // ***** 受信した時のために返信 *****
+                    hWnd = m_Read_hWnd_Save;
+                    Msg = (uint)WmUserCode.WM_RESPONSE_DATA_READ;
+                    wParam = (uint)DataReadResCode.DATA_READ_RES_COM_TIME_OUT;
+                    lParam = 0;
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    {
+                        Class_Functions.MyErrMesBox("ファイル書き込み要求送信でエラーが発生しました。", "[Retry Error]");
+                        return Rtn;
+                    }
+
+                }
+            }
+            catch (System.Exception Err)
+            {
+                Class_Functions.DebugOut("例外発生 ", Err.Message);
+                Rtn = 0;
+            }
+            finally
+            {
+            }
+            return Rtn;
+        }
+
+
+        // ******************************************
+        //  マイコン受信データ処理
+        // ******************************************
+        private byte PickUpData(int _num)
+        {
+            // Caps one chunk at 8191 bytes.
+            if (_num > 8191)
+            {
+                _num = 8191;
+            }
+
+            for (int i = 0; i < _num; i++)
+            {
+                // ***** STX検出可能 *****
+                if (m_TmpRdData[i] == Define_System.STX)
+                {
+                    m_StxDetectFlg = 1;
+                    m_RdPtr = 0;
+                    m_RdData[m_RdPtr++] = m_TmpRdData[i];
+                    continue;
+                }
+                if (m_TmpRdData[i] == Define_System.ETX)
+                {
+                    m_RdData[m_RdPtr++] = m_TmpRdData[i];
+                    return 1;
+                }
+                if (m_StxDetectFlg == 1) m_RdData[m_RdPtr++] = m_TmpRdData[i];
+            }
+            return 2;
+        }
+        // ******************************************
+        //  Data Delete要求シーケンス
+        // ******************************************
+        private byte DataDeleteCmdSend()
+        {
+            uint Msg, wParam;
+            uint lParam;
+            byte i;
+            IntPtr hWnd;
+            byte Rtn = Define_System.TRUE;
+            int rtn, j;
+            byte[] RxBf = new byte[20];
+            byte[] SndBf = new byte[4];
+
+            try
+            {
+                // ********************
+                //  COM送信処理
+                // ********************
+
+                // ***** チェック状態調査 *****
+                ChkBoxSet();
+                // ***** 受信バッファ先Clear *****
+                m_cCom.ComRecv(m_TmpRdData);
+
+                // ***** コマンド作成 *****
+                SndBf[0] = Define_System.STX;
+                SndBf[1] = 0x20;
+                SndBf[2] = 0;
+                SndBf[3] = Define_System.ETX;
+                i = 0;
+                for (; ; )
+                {
+                    bool Sel = true;
+
+                    // ***** ブロックの番号 *****
+                    SndBf[2] = i;
+
+                    // ********************
+                    //  Loop process
+                    // ********************
+                    if (m_cCom.ComSend(SndBf, SndBf.Length) == 0)
+                    {
+                        // ***** 受信した時のために返信 *****
+                        hWnd = m_Del_hWnd_Save;
+                        Msg = (uint)WmUserCode.WM_RESPONSE_DATA_DELETE;
+                        wParam = (uint)DataDeleteResCode.DATA_DELETE_RES_PORT_SEND_ERR;
+                        lParam = 0;
+                        Rtn = Define_System.FALSE;
+                        if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                        {
+                            Class_Functions.MyErrMesBox("データ消去応答送信でエラーが発生しました。", "[Retry Error]");
+                        }
+                        break;
+
+                    }
+                    else
+                    {
+                        // 参考に推測値50Tick(100mSec単位)でTimerｦ掛ける
+                        TimerSet(0, 50);
+
+                        // j restarts for every block, so each reply is compared from its own first
+                        // byte.
+                        j = 0;
+
+                        for (; ; )
+                        {
+                            // ***** リードタイマー待ち *****
+                            if (TimerRead(0) == 0)
+                            {
+                                Rtn = Define_System.FALSE;
+                                break;
+                            }
+
+                            // ***** COM Port受信 *****
+                            if ((rtn = m_cCom.ComRecv(m_TmpRdData)) > 0)
+                            {
+                                for (int k = 0; k < rtn; k++)
+                                {
+                                    RxBf[j++] = m_TmpRdData[k];
+                                }
+                                if (j >= 4)
+                                {
+                                    // ***** NG *****
+                                    if (RxBf[0] == 2 && RxBf[1] == 'N' && RxBf[2] == 'G' && RxBf[3] == 3)
+                                    {
+                                        Rtn = Define_System.FALSE;
+                                        break;
+                                    }
+                                    // ***** OK *****
+                                    if (RxBf[0] == 2 && RxBf[1] == 'O' && RxBf[2] == 'K' && RxBf[3] == 3)
+                                    {
+                                        Rtn = Define_System.TRUE;
+                                        break;
+                                    }
+                                }
+                            }
+                        }
+
+                        if (Rtn == Define_System.FALSE)
+                            break;
+                    }
+                    i++;
+                    if (i >= 10)
+                    {
+                        break;
+                    }
+                }
+                // ***** もし無事クリアして来たらOKを送信する *****
+                if (Rtn == Define_System.TRUE)
+                {
+                    // ***** 受信した時のために返信 *****
+                    hWnd = m_Del_hWnd_Save;
+                    Msg = (uint)WmUserCode.WM_RESPONSE_DATA_DELETE;
+                    wParam = (uint)DataDeleteResCode.DATA_DELETE_RES_END_SUCCESS;
+                    lParam = 0;
+                    // From here Rtn tells only whether the final reply was posted, not whether the
+                    // blocks were deleted.
+                    Rtn = Define_System.TRUE;
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    {
+                        Class_Functions.MyErrMesBox("データ消去応答送信でエラーが発生しました。", "[Retry Error]");
+                        Rtn = Define_System.FALSE;
+                    }
+                }
+                else
+                {
+                    // ***** 受信した時のために返信 *****
+                    hWnd = m_Del_hWnd_Save;
+                    Msg = (uint)WmUserCode.WM_RESPONSE_DATA_DELETE;
+                    wParam = (uint)DataDeleteResCode.DATA_DELETE_RES_END_FAIL;
+                    lParam = 0;
+                    Rtn = Define_System.TRUE;
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    {
+                        Class_Functions.MyErrMesBox("データ消去応答送信でエラーが発生しました。", "[Retry Error]");
+                        Rtn = Define_System.FALSE;
+                    }
+                }
+            }
+            catch (System.Exception Err)
+            {
+                Class_Functions.DebugOut("例外発生 ", Err.Message);
+                Rtn = 0;
+            }
+            finally
+            {
+            }
+            return Rtn;
+        }
+
+        // ******************************************
+        //  システムタイマーにセットするタイマー時間
+        // ******************************************
+        bool TimerSet(int _index, long _Time)
+        {
+            if (_index >= 10)
+            {
+                return false;
+            }
+            Interlocked.Exchange(ref m_CtlTimer[_index], _Time);
+            return true;
+        }
+        // ******************************************
+        //  システムタイマーの残り時間読み出し
+        // ******************************************
+        long TimerRead(int _index)
+        {
+            if (_index >= 10)
+            {
+                return 0;
+            }
+            return Interlocked.Read(ref m_CtlTimer[_index]);
+        }
+
+
+        // ******************************************
+        //  システムタイマーTick
+        // ******************************************
+        private void OnElapsedTimersTimer(Object sender, System.Timers.ElapsedEventArgs e)
+        {
+            try
+            {
+                for (int i = 0; i < 10; i++)
+                {
+                    if (m_CtlTimer[i] != 0)
+                    {
+                        Interlocked.Decrement(ref m_CtlTimer[i]);
+                    }
+                }
+            }
+            catch (System.Exception Err)
+            {
+                Class_Functions.DebugOut("例外発生 ", Err.Message);
+            }
+            return;
+        }
+        #endregion
+        // ******************************************
+        //  COMデバイス名取得
+        // ******************************************
+        private static string[] GetDeviceNames()
+        {
+            try
+            {
+                ArrayList devices = new ArrayList();
+
+                Regex regex = new Regex(@"(COM[1-9][0-9]?[0-9]?)");
+
+                // ***** 全部調べる(HubもついてるしControllerが何個あるか分からないので、windowを丸ごと調べる) *****
+                ManagementClass allDevices = new ManagementClass(@"Win32_PnPEntity");
+                ManagementObjectCollection devs = allDevices.GetInstances();
+                foreach (ManagementObject device in devs)
+                {
+                    object val = device.GetPropertyValue("Name");
+                    if (val == null)
+                    {
+                        continue;
+                    }
+
+                    // ***** NameプロパティｦStringにcast *****
+                    string name = val.ToString();
+
+                    // ***** COMのNameを持つものである事を確認（Bluetoothとか他の物はここでFalse *****
+                    if (!regex.IsMatch(name))
+                    {
+                        continue;
+                    }
+
+                    // ***** みつかったのでList[index]に入れる *****
+                    devices.Add(name);
+                }
+                // ***** Device名を返答 *****
+                if (devices.Count > 0)
+                {
+                    string[] ret = new string[devices.Count];
+                    int index = 0;
+                    foreach (object _c in devices)
+                    {
+                        ret[index++] = _c.ToString();
+                    }
+                    return ret;
+                }
+            }
+            catch (System.Exception Err)
+            {
+                Class_Functions.DebugOut("例外発生 ", Err.Message);
+            }
+            return null;
+        }
+
+        // ******************************************
+        //  Test用  毎回0x20でClrが戻ってくるから
+        // ******************************************
+        private int TestDataMake()
+        {
+            ushort data;
+            System.Random rnd = new System.Random();
+            m_TmpRdData[0] = Define_System.STX;
+            int i, j = 1;
+
+            for (i = 0; i < 300; i++)
+            {
+                m_TmpRdData[j++] = (byte)',';
+                m_TmpRdData[j++] = (byte)'R';
+                data = (ushort)rnd.Next(3);
+                m_TmpRdData[j++] = (byte)(0x30 + data);
+                data = (ushort)rnd.Next(9);
+                m_TmpRdData[j++] = (byte)(0x30 + data);
+                data = (ushort)rnd.Next(9);
+                m_TmpRdData[j++] = (byte)(0x30 + data);
+            }
+            for (i = 0; i < 300; i++)
+            {
+                m_TmpRdData[j++] = (byte)',';
+                m_TmpRdData[j++] = (byte)'Y';
+                data = (ushort)rnd.Next(3);
+                m_TmpRdData[j++] = (byte)(0x30 + data);
+                data = (ushort)rnd.Next(9);
+                m_TmpRdData[j++] = (byte)(0x30 + data);
+                data = (ushort)rnd.Next(9);
+                m_TmpRdData[j++] = (byte)(0x30 + data);
+            }
+            for (i = 0; i < 300; i++)
+            {
+                m_TmpRdData[j++] = (byte)',';
+                m_TmpRdData[j++] = (byte)'O';
+                data = (ushort)rnd.Next(3);
+                m_TmpRdData[j++] = (byte)(0x30 + data);
+                data = (ushort)rnd.Next(9);
+                m_TmpRdData[j++] = (byte)(0x30 + data);
+                data = (ushort)rnd.Next(9);
+                m_TmpRdData[j++] = (byte)(0x30 + data);
+            }
+            m_TmpRdData[j++] = (byte)',';
+            m_TmpRdData[j++] = Define_System.ETX;
+            return j;
+        }
+
+    }
+}
