@@ -83,6 +83,15 @@ namespace D_Meter
          *       MyPostMes（フォーム間通信）
          *========================================================
          */
+        //MyPostMesの送信成功
+        public const int RC_POST_OK = 1;
+
+        //拡張ウィンドウ スタイル
+        public enum WinExValType
+        {
+            WS_EX_TOOLWINDOW = 0x00000080
+        }
+
         public static int MyPostMes(IntPtr _hWnd, uint _Msg, uint _wParam, uint _lParam)
         {
             Int32 sts = 0;

@@ -31,7 +31,7 @@ namespace D_Meter
         protected override void WndProc(ref Message m)
         {
             // 閉じる指示は無視する
-            if( m.Msg == Class_Functions.WM_SYSCOMMAND )
+            if( m.Msg == Class_Def.WM_SYSCOMMAND )
             {
                 // 閉じる指示(SC_CLOSE)?
                 if( m.WParam.ToInt32() == 0xF060 )
@@ -39,7 +39,7 @@ namespace D_Meter
             }
 
             // アプリケーションで使用するWindowメッセージ
-            if( (m.Msg >= Class_Functions.WM_USER) && (m.Msg <= (Class_Functions.WM_USER+0x100)) )
+            if( (m.Msg >= Class_Def.WM_USER) && (m.Msg <= (Class_Def.WM_USER+0x100)) )
             {
                 switch( m.Msg )
                 {
@@ -52,7 +52,7 @@ namespace D_Meter
                         PROC_Req_Data_Delete(m);
                         // A delete request that arrives through SendMessage hands 100 back to the
                         // sender as the call's result. The actual outcome comes later as
-                        // WM_RESPONSE_DATA_DELETE.
+                        // RES_DATA_DELETE_C.
                         m.Result = (System.IntPtr)100;
                         break;
 
@@ -168,7 +168,7 @@ namespace D_Meter
             m_cCom = new Class_Com();
 
             // When no port passes the handshake, the user is told and the main form gets
-            // WM_RETRY_ERROR_SET with RETRY_ERR_COM_OPEN. This form stays running, and a later
+            // REQ_CLASS_ERROR_C with ERR_PORT_USED_C. This form stays running, and a later
             // read request retries the search.
             if( AutoComOpen() == 0 )
             {
@@ -185,8 +185,8 @@ namespace D_Meter
                                                                                               System.Windows.Forms.MessageBoxIcon.Error);
                 // エラー通知
                 IntPtr hWnd = m_FrmMain.Handle;
-                uint Msg = (uint)WmUserCode.WM_RETRY_ERROR_SET;
-                uint wParam = (uint)RetryErrorCode.RETRY_ERR_COM_OPEN;
+                uint Msg = (uint)Class_Def.REQ_CLASS_ERROR_C;
+                uint wParam = (uint)Class_Def.ERR_PORT_USED_C;
                 uint lParam = (uint)this.Handle;
                 int Rtn = Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam);
                 if( Rtn != 1 )
@@ -338,9 +338,9 @@ namespace D_Meter
             byte[] SndBf = new byte[3];
 
             // ***** コマンド作成 *****
-            SndBf[0] = Define_System.STX;
+            SndBf[0] = Class_Def.STX_C;
             SndBf[1] = 0x01;
-            SndBf[2] = Define_System.ETX;
+            SndBf[2] = Class_Def.ETX_C;
 
             // ***** 送信 *****
             if( m_cCom.ComSend(SndBf, SndBf.Length) == 0 )
@@ -493,8 +493,8 @@ namespace D_Meter
                     {
                         // ***** 受信した時のために返信 *****
                         hWnd = _m.LParam;
-                        Msg = (uint)WmUserCode.WM_RESPONSE_DATA_READ;
-                        wParam = (uint)DataReadResCode.DATA_READ_RES_PORT_ERR;
+                        Msg = (uint)Class_Def.RES_DATA_READ_C;
+                        wParam = (uint)Class_Def.ERR_PORT_NOT_OPEN_C;
                         lParam = (uint)this.Handle;
                         if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
                         {
@@ -512,8 +512,8 @@ namespace D_Meter
                 {
                     // ***** Seqシーケンス走行中は洗濯出来ませんを返す *****
                     hWnd = _m.LParam;
-                    Msg = (uint)WmUserCode.WM_RESPONSE_DATA_READ;
-                    wParam = (uint)DataReadResCode.DATA_READ_RES_SEQ_BUSY;
+                    Msg = (uint)Class_Def.RES_DATA_READ_C;
+                    wParam = (uint)Class_Def.ERR_BUSY_C;
                     lParam = 0;
                     if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
                     {
@@ -561,8 +561,8 @@ namespace D_Meter
                 {
                     // ***** Seqシーケンス走行中は洗濯出来ませんを返す *****
                     hWnd = _m.LParam;
-                    Msg = (uint)WmUserCode.WM_RESPONSE_DATA_DELETE;
-                    wParam = (uint)DataDeleteResCode.DATA_DELETE_RES_SEQ_BUSY;
+                    Msg = (uint)Class_Def.RES_DATA_DELETE_C;
+                    wParam = (uint)Class_Def.ERR_BUSY_C;
                     lParam = (uint)this.Handle;
                     if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
                     {
@@ -601,7 +601,7 @@ namespace D_Meter
             {
                 // ***** Sequence実行状態をレスポンス *****
                 IntPtr hWnd = _m.LParam;
-                uint Msg = (uint)WmUserCode.WM_STATUS_READ;
+                uint Msg = (uint)Class_Def.RES_CTRL_STS_C;
                 uint wParam = (uint)m_StepNo;
                 uint lParam = (uint)this.Handle;
                 if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
@@ -666,11 +666,11 @@ namespace D_Meter
                 byte[] SndBf = new byte[4];
 
                 // ***** コマンド作成 *****
-                SndBf[0] = Define_System.STX;
+                SndBf[0] = Class_Def.STX_C;
                 SndBf[1] = 0x30;
                 // ***** ブロック番号 *****
                 SndBf[2] = (byte)i;
-                SndBf[3] = Define_System.ETX;
+                SndBf[3] = Class_Def.ETX_C;
 
                 if (m_cCom.ComSend(SndBf, SndBf.Length) == 0)
                 {
@@ -849,16 +849,16 @@ namespace D_Meter
                 byte[] SndBf = new byte[3];
 
                 // ***** コマンド作成 *****
-                SndBf[0] = Define_System.STX;
+                SndBf[0] = Class_Def.STX_C;
                 SndBf[1] = 0x10;
-                SndBf[2] = Define_System.ETX;
+                SndBf[2] = Class_Def.ETX_C;
 
                 if (m_cCom.ComSend(SndBf, SndBf.Length) == 0)
                 {
                     // ***** 受信した時のために返信 *****
                     hWnd = m_Read_hWnd_Save;
-                    Msg = (uint)WmUserCode.WM_RESPONSE_DATA_READ;
-                    wParam = (uint)DataReadResCode.DATA_READ_RES_PORT_SEND_ERR;
+                    Msg = (uint)Class_Def.RES_DATA_READ_C;
+                    wParam = (uint)Class_Def.ERR_PORT_WRITE_ERR_C;
                     lParam = 0;
                     Rtn = 0;
                     if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
@@ -917,7 +917,7 @@ namespace D_Meter
                     }
                     // ***** ProgressBar進捗通知 *****
                     hWnd = m_Read_hWnd_Save;
-                    Msg = (uint)WmUserCode.WM_PROG_BAR;
+                    Msg = (uint)Class_Def.RES_PROGRESS_C;
                     // Progress as a percentage of frame bytes, with integer division first. For
                     // example, 2500 bytes gives 2500/100*2 = 50, and 199 bytes gives 2. It reaches
                     // the 100 cap at 5000 bytes.
@@ -935,7 +935,7 @@ namespace D_Meter
                     {
                         // ***** ProgressBar進捗通知 *****
                         hWnd = m_Read_hWnd_Save;
-                        Msg = (uint)WmUserCode.WM_PROG_BAR;
+                        Msg = (uint)Class_Def.RES_PROGRESS_C;
                         wParam = 100;
                         lParam = 0;
                         if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
@@ -946,8 +946,8 @@ namespace D_Meter
 
                         // ***** ファイル読み込み要求 *****
                         hWnd = m_Read_hWnd_Save;
-                        Msg = (uint)WmUserCode.WM_RESPONSE_DATA_READ;
-                        wParam = (uint)DataReadResCode.DATA_READ_RES_END;
+                        Msg = (uint)Class_Def.RES_DATA_READ_C;
+                        wParam = (uint)Class_Def.RES_OK_C;
                         lParam = 0;
                         if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
                         {
@@ -962,8 +962,8 @@ namespace D_Meter
                     Rtn = 0;
                     // ***** 受信した時のために返信 *****
                     hWnd = m_Read_hWnd_Save;
-                    Msg = (uint)WmUserCode.WM_RESPONSE_DATA_READ;
-                    wParam = (uint)DataReadResCode.DATA_READ_RES_COM_TIME_OUT;
+                    Msg = (uint)Class_Def.RES_DATA_READ_C;
+                    wParam = (uint)Class_Def.ERR_TIMEOUT_C;
                     lParam = 0;
                     if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
                     {
@@ -999,14 +999,14 @@ namespace D_Meter
             for (int i = 0; i < _num; i++)
             {
                 // ***** STX検出可能 *****
-                if (m_TmpRdData[i] == Define_System.STX)
+                if (m_TmpRdData[i] == Class_Def.STX_C)
                 {
                     m_StxDetectFlg = 1;
                     m_RdPtr = 0;
                     m_RdData[m_RdPtr++] = m_TmpRdData[i];
                     continue;
                 }
-                if (m_TmpRdData[i] == Define_System.ETX)
+                if (m_TmpRdData[i] == Class_Def.ETX_C)
                 {
                     m_RdData[m_RdPtr++] = m_TmpRdData[i];
                     return 1;
@@ -1024,7 +1024,7 @@ namespace D_Meter
             uint lParam;
             byte i;
             IntPtr hWnd;
-            byte Rtn = Define_System.TRUE;
+            byte Rtn = Class_Def.TRUE_C;
             int rtn, j;
             byte[] RxBf = new byte[20];
             byte[] SndBf = new byte[4];
@@ -1041,10 +1041,10 @@ namespace D_Meter
                 m_cCom.ComRecv(m_TmpRdData);
 
                 // ***** コマンド作成 *****
-                SndBf[0] = Define_System.STX;
+                SndBf[0] = Class_Def.STX_C;
                 SndBf[1] = 0x20;
                 SndBf[2] = 0;
-                SndBf[3] = Define_System.ETX;
+                SndBf[3] = Class_Def.ETX_C;
                 i = 0;
                 for (; ; )
                 {
@@ -1060,10 +1060,10 @@ namespace D_Meter
                     {
                         // ***** 受信した時のために返信 *****
                         hWnd = m_Del_hWnd_Save;
-                        Msg = (uint)WmUserCode.WM_RESPONSE_DATA_DELETE;
-                        wParam = (uint)DataDeleteResCode.DATA_DELETE_RES_PORT_SEND_ERR;
+                        Msg = (uint)Class_Def.RES_DATA_DELETE_C;
+                        wParam = (uint)Class_Def.ERR_PORT_WRITE_ERR_C;
                         lParam = 0;
-                        Rtn = Define_System.FALSE;
+                        Rtn = Class_Def.FALSE_C;
                         if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
                         {
                             Class_Functions.MyErrMesBox("データ消去応答送信でエラーが発生しました。", "[Retry Error]");
@@ -1085,7 +1085,7 @@ namespace D_Meter
                             // ***** リードタイマー待ち *****
                             if (TimerRead(0) == 0)
                             {
-                                Rtn = Define_System.FALSE;
+                                Rtn = Class_Def.FALSE_C;
                                 break;
                             }
 
@@ -1101,20 +1101,20 @@ namespace D_Meter
                                     // ***** NG *****
                                     if (RxBf[0] == 2 && RxBf[1] == 'N' && RxBf[2] == 'G' && RxBf[3] == 3)
                                     {
-                                        Rtn = Define_System.FALSE;
+                                        Rtn = Class_Def.FALSE_C;
                                         break;
                                     }
                                     // ***** OK *****
                                     if (RxBf[0] == 2 && RxBf[1] == 'O' && RxBf[2] == 'K' && RxBf[3] == 3)
                                     {
-                                        Rtn = Define_System.TRUE;
+                                        Rtn = Class_Def.TRUE_C;
                                         break;
                                     }
                                 }
                             }
                         }
 
-                        if (Rtn == Define_System.FALSE)
+                        if (Rtn == Class_Def.FALSE_C)
                             break;
                     }
                     i++;
@@ -1124,34 +1124,34 @@ namespace D_Meter
                     }
                 }
                 // ***** もし無事クリアして来たらOKを送信する *****
-                if (Rtn == Define_System.TRUE)
+                if (Rtn == Class_Def.TRUE_C)
                 {
                     // ***** 受信した時のために返信 *****
                     hWnd = m_Del_hWnd_Save;
-                    Msg = (uint)WmUserCode.WM_RESPONSE_DATA_DELETE;
-                    wParam = (uint)DataDeleteResCode.DATA_DELETE_RES_END_SUCCESS;
+                    Msg = (uint)Class_Def.RES_DATA_DELETE_C;
+                    wParam = (uint)Class_Def.RES_OK_C;
                     lParam = 0;
                     // From here Rtn tells only whether the final reply was posted, not whether the
                     // blocks were deleted.
-                    Rtn = Define_System.TRUE;
+                    Rtn = Class_Def.TRUE_C;
                     if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
                     {
                         Class_Functions.MyErrMesBox("データ消去応答送信でエラーが発生しました。", "[Retry Error]");
-                        Rtn = Define_System.FALSE;
+                        Rtn = Class_Def.FALSE_C;
                     }
                 }
                 else
                 {
                     // ***** 受信した時のために返信 *****
                     hWnd = m_Del_hWnd_Save;
-                    Msg = (uint)WmUserCode.WM_RESPONSE_DATA_DELETE;
-                    wParam = (uint)DataDeleteResCode.DATA_DELETE_RES_END_FAIL;
+                    Msg = (uint)Class_Def.RES_DATA_DELETE_C;
+                    wParam = (uint)Class_Def.ERR_NG_C;
                     lParam = 0;
-                    Rtn = Define_System.TRUE;
+                    Rtn = Class_Def.TRUE_C;
                     if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
                     {
                         Class_Functions.MyErrMesBox("データ消去応答送信でエラーが発生しました。", "[Retry Error]");
-                        Rtn = Define_System.FALSE;
+                        Rtn = Class_Def.FALSE_C;
                     }
                 }
             }
@@ -1273,7 +1273,7 @@ namespace D_Meter
         {
             ushort data;
             System.Random rnd = new System.Random();
-            m_TmpRdData[0] = Define_System.STX;
+            m_TmpRdData[0] = Class_Def.STX_C;
             int i, j = 1;
 
             for (i = 0; i < 300; i++)
@@ -1310,7 +1310,7 @@ namespace D_Meter
                 m_TmpRdData[j++] = (byte)(0x30 + data);
             }
             m_TmpRdData[j++] = (byte)',';
-            m_TmpRdData[j++] = Define_System.ETX;
+            m_TmpRdData[j++] = Class_Def.ETX_C;
             return j;
         }
 

@@ -30,18 +30,18 @@ namespace D_Meter
         {
             // A system-close command with this specific parameter is swallowed, so the dialog can
             // only be left through its own buttons or a response.
-            if (m.Msg == Class_MyPostMs.SC_CLOSE && m.WParam.ToInt32() == Class_MyPostMs.SC_CLOSE_NUMBER)
+            if (m.Msg == Class_Def.WM_SYSCOMMAND && m.WParam.ToInt32() == Class_Def.SC_CLOSE)
             {
                 return;
             }
 
             // Only messages inside the application's private range are handled here; anything
             // else, including other user messages, falls through to the base procedure.
-            if (m.Msg >= (int)Class_MyPostMs.MSG_USER_WINDOW && m.Msg <= (int)Class_MyPostMs.MSG_USER_WINDOW_END)
+            if (m.Msg >= (int)Class_Def.MES_RANG_MIN_C && m.Msg <= (int)Class_Def.MES_RANG_MAX_C)
             {
                 switch (m.Msg)
                 {
-                    case Class_MyPostMs.RES_DATA_DELETE:           //応答
+                    case Class_Def.RES_DATA_DELETE_C:           //応答
                         PROC_Res_Data_Delete(m);
                         break;
 
@@ -75,28 +75,28 @@ namespace D_Meter
                 {
                     switch (iRes)
                     {
-                        case Class_MyPostMs.RES_ORDER_COMP:           //正常終了
+                        case Class_Def.RES_OK_C:           //正常終了
                             Class_Functions.MyStsMesBox2("消去が終了しました。\n\r\n\rCompleted.", "データ消去");
                             break;
                         // This case can never match, because a zero result is handled by the else
                         // branch before the switch.
                         case 0:
-                        case Class_MyPostMs.RES_ORDER_ERR:            //エラー終了
+                        case Class_Def.ERR_NG_C:            //エラー終了
                             Class_Functions.MyErrMesBox("実行中にエラーが発生しました。", "");
                             break;
-                        case Class_MyPostMs.RES_LEAF_ERR1:            //オプトリーフが接続されていない
+                        case Class_Def.ERR_PORT_NOT_OPEN_C:            //オプトリーフが接続されていない
                             Class_Functions.MyErrMesBox("オプトリーフが接続されていません。", "");
                             break;
-                        case Class_MyPostMs.RES_LEAF_ERR2:            //ポートが使用さている
+                        case Class_Def.ERR_PORT_USED_C:            //ポートが使用さている
                             Class_Functions.MyErrMesBox("ポートが使用されています。", "");
                             break;
-                        case Class_MyPostMs.RES_LEAF_ERR4:            //応答タイムアウト
+                        case Class_Def.ERR_TIMEOUT_C:            //応答タイムアウト
                             Class_Functions.MyErrMesBox("受信タイムアウトエラーが発生しました。", "");
                             break;
-                        case Class_MyPostMs.RES_LEAF_ERR5:            //フォーマットエラー
+                        case Class_Def.ERR_FORMAT_ERR_C:            //フォーマットエラー
                             Class_Functions.MyErrMesBox("受信フォーマットエラーが発生しました。", "");
                             break;
-                        case Class_MyPostMs.RES_LEAF_ERR3:            //送信エラー
+                        case Class_Def.ERR_PORT_WRITE_ERR_C:            //送信エラー
                             Class_Functions.MyErrMesBox("送信エラーが発生しました。", "");
                             break;
                     }
@@ -146,7 +146,7 @@ namespace D_Meter
 
                 // The post only queues the request; the dialog stays open until the response
                 // message arrives.
-                iRet = Class_Functions.MyPostMes(hWnd, Class_MyPostMs.REQ_DATA_DELETE, lCmd, hWndCaller);
+                iRet = Class_Functions.MyPostMes(hWnd, Class_Def.REQ_DATA_DELETE_C, lCmd, hWndCaller);
                 if (iRet != Class_Functions.RC_POST_OK)
                 {
                     Class_Functions.MyErrMesBox("データ消去要求送信でエラーが発生しました。", "[Retry Error]");

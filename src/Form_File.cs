@@ -79,21 +79,21 @@ namespace D_Meter
         {
             // The same close command is ignored as in the delete dialog; this window ends only
             // through an exit request.
-            if (m.Msg == Class_MyPostMs.SC_CLOSE && m.WParam.ToInt32() == Class_MyPostMs.SC_CLOSE_NUMBER)
+            if (m.Msg == Class_Def.WM_SYSCOMMAND && m.WParam.ToInt32() == Class_Def.SC_CLOSE)
             {
                 return;
             }
 
-            if (m.Msg >= (int)Class_MyPostMs.MSG_USER_WINDOW && m.Msg <= (int)Class_MyPostMs.MSG_USER_WINDOW_END)
+            if (m.Msg >= (int)Class_Def.MES_RANG_MIN_C && m.Msg <= (int)Class_Def.MES_RANG_MAX_C)
             {
                 switch (m.Msg)
                 {
-                    case Class_MyPostMs.REQ_WRITE_DATA:           //ファイル書き込み要求
+                    case Class_Def.REQ_FILE_WRITE_C:           //ファイル書き込み要求
                         PROC_Req_File_Write(m);
                         break;
 
                     // The exit request is how the owner shuts this hidden window down.
-                    case Class_MyPostMs.REQ_EXIT:                 //自分終了指示
+                    case Class_Def.REQ_CLASS_EXIT_C:                 //自分終了指示
                         PROC_Req_Exit(m);
                         break;
 
@@ -132,18 +132,18 @@ namespace D_Meter
 
                 if (m_FcFileName == "")
                 {
-                    iRes = Class_MyPostMs.RES_ORDER_ERR;
+                    iRes = Class_Def.ERR_NG_C;
                 }
                 else
                 {
                     //ファイル書き込みを実行
                     if (Sub_FileWrite() == 1)
                     {
-                        iRes = Class_MyPostMs.RES_ORDER_COMP;   //正常
+                        iRes = Class_Def.RES_OK_C;   //正常
                     }
                     else
                     {
-                        iRes = Class_MyPostMs.RES_ORDER_ERR;    //失敗
+                        iRes = Class_Def.ERR_NG_C;    //失敗
                     }
                 }
 
@@ -157,7 +157,7 @@ namespace D_Meter
 
                 // A response is sent on both success and failure, so the requester is never left
                 // waiting, unless an exception occurs before this point.
-                iRet = Class_Functions.MyPostMes(hWnd, Class_MyPostMs.RES_WRITE_DATA, lCmd, hWndCaller);
+                iRet = Class_Functions.MyPostMes(hWnd, Class_Def.RES_FILE_WRITE_C, lCmd, hWndCaller);
                 if (iRet != Class_Functions.RC_POST_OK)
                 {
                     Class_Functions.MyErrMesBox("ファイル書き込み応答送信でエラーが発生しました。", "[Retry Error]");

@@ -59,12 +59,12 @@ namespace D_Meter
             {
                 // SC_CLOSE returns before base.WndProc, so Alt+F4 never closes the dialog. With
                 // ControlBox off, only Bt_Exit or a successful save closes it.
-                if (m.Msg == Class_Functions.WM_SYSCOMMAND && m.WParam.ToInt32() == Class_Functions.SC_CLOSE)
+                if (m.Msg == Class_Def.WM_SYSCOMMAND && m.WParam.ToInt32() == Class_Def.SC_CLOSE)
                 {
                     // 何もしない
                     return;
                 }
-                else if ((m.Msg >= Class_Functions.WM_USER) && (m.Msg < 1280))
+                else if ((m.Msg >= Class_Def.WM_USER) && (m.Msg < 1280))
                 {
                     switch (m.Msg)
                     {
