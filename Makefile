@@ -28,8 +28,17 @@ bin/D_Meter.exe.config: stubs/D_Meter.exe.config
 	mkdir -p bin
 	cp $< $@
 
-test: all
-	@echo "0 passed, 0 failed"
+bin/D_Meter.Tests.dll: bin/D_Meter.exe $(wildcard tests/*.cs)
+	mcs -nologo -target:library -pkg:nunit -r:bin/D_Meter.exe -r:System.Windows.Forms.dll -r:System.Drawing.dll \
+		-out:$@ $(wildcard tests/*.cs)
+
+# nunit-console runs in bin/, beside the program and its stand-ins; its summary becomes the last line.
+test: all bin/D_Meter.Tests.dll
+	cd bin && status=0; timeout 1200 xvfb-run -a env $(RUNENV) nunit-console -nologo -noshadow -nothread \
+		D_Meter.Tests.dll || status=$$?; \
+	sed -n 's/.*total="\([0-9]*\)" errors="\([0-9]*\)" failures="\([0-9]*\)".*/\1 \2 \3/p' TestResult.xml | \
+		{ read total errors failures; echo "$$((total - errors - failures)) passed, $$((errors + failures)) failed"; }; \
+	exit $$status
 
 run: all
 	mkdir -p run
