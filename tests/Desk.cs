@@ -16,6 +16,8 @@ namespace D_Meter.Tests
     /// </summary>
     class Desk : IDisposable
     {
+        public const string Sample = "01A1234 02A0567 03AOVER\n01A0012 02A-005\n";
+
         public readonly string Folder;
         public readonly List<string> Boxes = new List<string>();
         public Func<string, DialogResult> Answer = text => DialogResult.Yes;
@@ -50,10 +52,10 @@ namespace D_Meter.Tests
             File.WriteAllText(Ini, "[DATA_FILE_PATH]\nPATH=" + path + "\n[COM]\nNAME=" + port + "\n");
         }
 
-        /// <summary>Starts the meter's stand-in on the port with the data and waits for its ready line.</summary>
-        public void StartMeter(string port, string data, string options = "")
+        /// <summary>Starts the meter's stand-in on the port with the sample and waits for its ready line.</summary>
+        public void StartMeter(string port, string options = "")
         {
-            File.WriteAllText(Path.Combine(Folder, "meter.dat"), data);
+            File.WriteAllText(Path.Combine(Folder, "meter.dat"), Sample);
             string script = Path.Combine(Path.GetDirectoryName(typeof(Desk).Assembly.Location), "..", "stubs", "dmeter.py");
             ProcessStartInfo info = new ProcessStartInfo("python3", "-u \"" + script + "\" " + port + " meter.dat " + options);
             info.WorkingDirectory = Folder;
@@ -82,6 +84,34 @@ namespace D_Meter.Tests
             Main = new Form_Main();
             Main.Show();
             return Main;
+        }
+
+        /// <summary>Writes System.ini with the port, starts the stand-in with the sample on the meter's port, then the program.</summary>
+        public Form_Main Start(string iniPort, string meterPort, string options = "")
+        {
+            WriteIni(Folder, iniPort);
+            StartMeter(meterPort, options);
+            return Start();
+        }
+
+        /// <summary>Steps: open the Read dialog, fill it in and save.</summary>
+        public void Read(string folder, string name, string comment)
+        {
+            Step(() => true, () => Click(Main, "Bt_Read_Click"));
+            Step(() => Main.m_fRead != null && Main.m_fRead.Visible, () =>
+            {
+                Main.m_fRead.TB_Folder.Text = folder;
+                Main.m_fRead.Tb_FileName.Text = name;
+                Main.m_fRead.Tb_Comment.Text = comment;
+                Click(Main.m_fRead, "Bt_Save_Click");
+            });
+        }
+
+        /// <summary>Steps: open the Erase dialog and answer Yes.</summary>
+        public void Erase()
+        {
+            Step(() => true, () => Click(Main, "Bt_Delete_Click"));
+            Step(() => Main.m_fDel != null && Main.m_fDel.Visible, () => Click(Main.m_fDel, "Bt_Yes_Click"));
         }
 
         /// <summary>Runs the action once the condition holds and no message box is open.</summary>

@@ -11,8 +11,6 @@ namespace D_Meter.Tests
     [TestFixture]
     public class JobTests
     {
-        internal const string Sample = "01A1234 02A0567 03AOVER\n01A0012 02A-005\n";
-
         internal static Button Button(Form form, string name)
         {
             return (Button)Desk.Field(form, name);
@@ -23,7 +21,7 @@ namespace D_Meter.Tests
         {
             using (Desk desk = new Desk())
             {
-                desk.StartMeter("COM4", Sample);
+                desk.StartMeter("COM4");
                 desk.Start();
                 CollectionAssert.AreEqual(
                     new[] { "[DATA_FILE_PATH]", "PATH=" + desk.Folder + "\\D-Meter LOG", "[COM]", "NAME=COM4" },
@@ -34,7 +32,7 @@ namespace D_Meter.Tests
             using (Desk desk = new Desk())
             {
                 desk.WriteIni(desk.Folder + "/mine", "COM6");
-                desk.StartMeter("COM6", Sample);
+                desk.StartMeter("COM6");
                 desk.Start();
                 Assert.AreEqual(desk.Folder + "/mine", Class_Functions.m_Folder);
                 Assert.AreEqual("COM6", Class_Functions.m_PortName);
@@ -55,9 +53,7 @@ namespace D_Meter.Tests
         {
             using (Desk desk = new Desk())
             {
-                desk.WriteIni(desk.Folder, "COM4");
-                desk.StartMeter("COM7", Sample);
-                desk.Start();
+                desk.Start("COM4", "COM7");
                 Assert.AreEqual("COM7", Class_Functions.m_PortName);
                 StringAssert.Contains("command: 02 01 03", desk.MeterLog);
             }
@@ -75,18 +71,9 @@ namespace D_Meter.Tests
         {
             using (Desk desk = new Desk())
             {
-                desk.WriteIni(desk.Folder + "\\D-Meter LOG", "COM5");
-                desk.StartMeter("COM5", Sample);
-                desk.Start();
+                desk.Start("COM5", "COM5");
                 string folder = desk.Folder + "/new logs";
-                desk.Step(() => true, () => Desk.Click(desk.Main, "Bt_Read_Click"));
-                desk.Step(() => desk.Main.m_fRead != null && desk.Main.m_fRead.Visible, () =>
-                {
-                    desk.Main.m_fRead.TB_Folder.Text = folder;
-                    desk.Main.m_fRead.Tb_FileName.Text = "reading";
-                    desk.Main.m_fRead.Tb_Comment.Text = "テスト comment";
-                    Desk.Click(desk.Main.m_fRead, "Bt_Save_Click");
-                });
+                desk.Read(folder, "reading", "テスト comment");
                 Assert.IsTrue(desk.Wait(() => desk.Main.m_fRead != null && desk.Main.m_fRead.IsDisposed, 30));
 
                 Assert.AreEqual("保存が終了しました。\n\r\n\rCompleted.", desk.LastBox);
@@ -104,12 +91,8 @@ namespace D_Meter.Tests
         {
             using (Desk desk = new Desk())
             {
-                desk.WriteIni(desk.Folder, "COM5");
-                desk.StartMeter("COM5", Sample);
-                desk.Start();
-                desk.Step(() => true, () => Desk.Click(desk.Main, "Bt_Delete_Click"));
-                desk.Step(() => desk.Main.m_fDel != null && desk.Main.m_fDel.Visible,
-                          () => Desk.Click(desk.Main.m_fDel, "Bt_Yes_Click"));
+                desk.Start("COM5", "COM5");
+                desk.Erase();
                 Assert.IsTrue(desk.Wait(() => desk.Main.m_fDel != null && desk.Main.m_fDel.IsDisposed, 30));
 
                 Assert.AreEqual("消去が終了しました。\n\r\n\rCompleted.", desk.LastBox);
@@ -122,9 +105,7 @@ namespace D_Meter.Tests
         {
             using (Desk desk = new Desk())
             {
-                desk.WriteIni(desk.Folder, "COM4");
-                desk.StartMeter("COM7", Sample);
-                desk.Start();
+                desk.Start("COM4", "COM7");
                 Thread worker = (Thread)Desk.Field(desk.Main.m_fCtrl, "m_WorkSd");
 
                 desk.Answer = text => DialogResult.No;
@@ -160,9 +141,7 @@ namespace D_Meter.Tests
             using (Desk desk = new Desk())
             using (StatusProbe probe = new StatusProbe())
             {
-                desk.WriteIni(desk.Folder, "COM5");
-                desk.StartMeter("COM5", Sample);
-                desk.Start();
+                desk.Start("COM5", "COM5");
                 Assert.AreEqual(1, Class_Functions.MyPostMes(desk.Main.m_fCtrl.Handle, Class_Def.REQ_CTRL_STS_C, 0, (uint)probe.Handle));
                 Assert.IsTrue(desk.Wait(() => probe.Reply != null, 10));
                 Assert.AreEqual(new[] { 99, desk.Main.m_fCtrl.Handle.ToInt32() }, probe.Reply);

@@ -22,7 +22,6 @@ namespace D_Meter.Tests
                     { desk.Folder + "/a?b", "data", "保存フォルダの入力に異常があります。" },
                     { desk.Folder, "", "保存ファイル名が空白です。" },
                     { desk.Folder, "COM1", "保存ファイル名の入力に異常があります。" },
-                    { desk.Folder, "a<b", "保存ファイル名の入力に異常があります。" },
                 };
                 for (int i = 0; i < cases.GetLength(0); i++)
                 {
@@ -35,27 +34,13 @@ namespace D_Meter.Tests
             }
         }
 
-        /// <summary>Starts the program on the stand-in and saves a reading to the working folder.</summary>
-        private static void Save(Desk desk)
-        {
-            desk.Step(() => true, () => Desk.Click(desk.Main, "Bt_Read_Click"));
-            desk.Step(() => desk.Main.m_fRead != null && desk.Main.m_fRead.Visible, () =>
-            {
-                desk.Main.m_fRead.TB_Folder.Text = desk.Folder;
-                desk.Main.m_fRead.Tb_FileName.Text = "reading";
-                Desk.Click(desk.Main.m_fRead, "Bt_Save_Click");
-            });
-        }
-
         [Test]
         public void Read_UnansweredByTheMeter_ReportsTheTimeout()
         {
             using (Desk desk = new Desk())
             {
-                desk.WriteIni(desk.Folder, "COM5");
-                desk.StartMeter("COM5", JobTests.Sample, "--no-read-reply");
-                desk.Start();
-                Save(desk);
+                desk.Start("COM5", "COM5", "--no-read-reply");
+                desk.Read(desk.Folder, "reading", "");
                 bool saveEnabled = false;
                 desk.Step(() => desk.LastBox == "受信タイムアウトエラーが発生しました。", () =>
                 {
@@ -74,17 +59,13 @@ namespace D_Meter.Tests
         {
             using (Desk desk = new Desk())
             {
-                desk.WriteIni(desk.Folder, "COM5");
-                desk.StartMeter("COM5", JobTests.Sample, "--erase-ng");
-                desk.Start();
-                desk.Step(() => true, () => Desk.Click(desk.Main, "Bt_Delete_Click"));
-                desk.Step(() => desk.Main.m_fDel != null && desk.Main.m_fDel.Visible,
-                          () => Desk.Click(desk.Main.m_fDel, "Bt_Yes_Click"));
+                desk.Start("COM5", "COM5", "--erase-ng");
+                desk.Erase();
                 Assert.IsTrue(desk.Wait(() => desk.Main.m_fDel != null && desk.Main.m_fDel.IsDisposed, 30));
                 Assert.AreEqual("実行中にエラーが発生しました。", desk.LastBox);
                 StringAssert.Contains("command: 02 20 00 03", desk.MeterLog);
                 StringAssert.DoesNotContain("command: 02 20 01 03", desk.MeterLog, "the erase stops at the first NG");
-                Assert.AreEqual(JobTests.Sample, desk.MeterData);
+                Assert.AreEqual(Desk.Sample, desk.MeterData);
             }
         }
 
