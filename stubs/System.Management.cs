@@ -47,7 +47,6 @@ namespace System.Management
                 }
                 found.Add(new ManagementObject(Describe(target.FullName) + " (" + name + ")"));
             }
-            found.Sort((a, b) => int.Parse(a.Port.Substring(3)).CompareTo(int.Parse(b.Port.Substring(3))));
             return new ManagementObjectCollection(found);
         }
 
@@ -86,11 +85,6 @@ namespace System.Management
         internal ManagementObject(string name)
         {
             m_Name = name;
-        }
-
-        internal string Port
-        {
-            get { return m_Name.Substring(m_Name.LastIndexOf('(') + 1).TrimEnd(')'); }
         }
 
         public object GetPropertyValue(string propertyName)
