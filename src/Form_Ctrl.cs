@@ -292,6 +292,8 @@ namespace D_Meter
             catch( System.Exception Err )
             {
                 Class_Functions.DebugOut("例外発生 ", Err.Message);
+                // ***** 確認中のポートをClose *****
+                m_cCom.ComClose();
             }
 
             return 0;
@@ -363,12 +365,12 @@ namespace D_Meter
                 if( (Num = m_cCom.ComRecv(m_TmpRdData)) > 0 )
                 {
                     // ***** 受信データ保存 *****
-                    for( j = 0; j < Num; j++ )
+                    for( j = 0; (j < Num) && (TimeOut < RxBf.Length); j++ )
                     {
                         RxBf[TimeOut++] = m_TmpRdData[j];
                     }
                     // Only the first four bytes collected are compared. Bytes that arrive after a
-                    // different reply do not shift the check.
+                    // different reply do not shift the check, and those past RxBf's end are dropped.
                     if( TimeOut >= 4 )
                     {
                         if( RxBf[0] == 2 && RxBf[1] == 0x55 && RxBf[2] == 0xAA && RxBf[3] == 3 )
@@ -400,7 +402,7 @@ namespace D_Meter
                 // ***** COMｦ表検索 *****
                 if( (Index = _str.IndexOf("(COM")) > 0 )
                 {
-                    for( i = 1; i < 6; i++ )
+                    for( i = 1; i < 7; i++ )
                     {
                         Wk = _str.Substring((Index + i), 1);
                         if( Wk == ")" )
@@ -501,6 +503,7 @@ namespace D_Meter
                             Class_Functions.MyErrMesBox("データリード応答送信(Port Not Open)でエラーが発生しました。", "[Retry Error]");
                             return;
                         }
+                        return;
                     }
                 }
                 #endregion
@@ -658,6 +661,12 @@ namespace D_Meter
                 if (i == 10)
                 {
                     MessageBox.Show("チェックがありません。");
+                    return;
+                }
+                // ***** Seqシーケンス走行中はポートを使わない *****
+                if (m_StepNo != 99)
+                {
+                    MessageBox.Show("失敗しました");
                     return;
                 }
                 // ***** 受信バッファ先Clear *****
@@ -1159,6 +1168,8 @@ namespace D_Meter
             {
                 Class_Functions.DebugOut("例外発生 ", Err.Message);
                 Rtn = 0;
+                // ***** 受信した時のために返信 *****
+                Class_Functions.MyPostMes(m_Del_hWnd_Save, (uint)Class_Def.RES_DATA_DELETE_C, (uint)Class_Def.ERR_NG_C, 0);
             }
             finally
             {
@@ -1225,9 +1236,10 @@ namespace D_Meter
                 Regex regex = new Regex(@"(COM[1-9][0-9]?[0-9]?)");
 
                 // ***** 全部調べる(HubもついてるしControllerが何個あるか分からないので、windowを丸ごと調べる) *****
-                ManagementClass allDevices = new ManagementClass(@"Win32_PnPEntity");
-                ManagementObjectCollection devs = allDevices.GetInstances();
+                using (ManagementClass allDevices = new ManagementClass(@"Win32_PnPEntity"))
+                using (ManagementObjectCollection devs = allDevices.GetInstances())
                 foreach (ManagementObject device in devs)
+                using (device)
                 {
                     object val = device.GetPropertyValue("Name");
                     if (val == null)

@@ -591,7 +591,7 @@ namespace D_Meter
                     int iColonCnt = (strPath.Split(':').Length - 1);
 
                     // 途中に「?」や「*」が存在している場合
-                    if (((strPath.IndexOfAny(invalidPathChars) > 0)
+                    if (((strPath.IndexOfAny(invalidPathChars) >= 0)
                             || (strPath.IndexOf('?') != -1
                             || (strPath.IndexOf('*') != -1)))
                             || (iColonCnt >= 2))
@@ -736,6 +736,7 @@ namespace D_Meter
                     // The folder text changes only when the user confirms with OK.
                     this.TB_Folder.Text = dialog.SelectedPath;
                 }
+                dialog.Dispose();
 
             }
             catch (Exception ex)

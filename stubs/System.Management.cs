@@ -11,7 +11,7 @@ using Mono.Unix;
 
 namespace System.Management
 {
-    public class ManagementClass
+    public class ManagementClass : IDisposable
     {
         private readonly string m_Path;
 
@@ -61,9 +61,14 @@ namespace System.Management
             }
             return "Serial port " + device;
         }
+
+        // Nothing here holds a WMI handle, so there is nothing to release.
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private readonly List<ManagementObject> m_Objects;
 
@@ -76,9 +81,13 @@ namespace System.Management
         {
             return m_Objects.GetEnumerator();
         }
+
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObject
+    public class ManagementObject : IDisposable
     {
         private readonly string m_Name;
 
@@ -90,6 +99,10 @@ namespace System.Management
         public object GetPropertyValue(string propertyName)
         {
             return propertyName == "Name" ? m_Name : null;
+        }
+
+        public void Dispose()
+        {
         }
     }
 }

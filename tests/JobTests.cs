@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -56,6 +57,25 @@ namespace D_Meter.Tests
                 desk.Start("COM4", "COM7");
                 Assert.AreEqual("COM7", Class_Functions.m_PortName);
                 StringAssert.Contains("command: 02 01 03", desk.MeterLog);
+            }
+            using (Desk desk = new Desk())
+            {
+                // The port tried first holds a GPS receiver, which answers with a sentence longer
+                // than the 20 bytes that the handshake keeps; the search goes on to the meter.
+                ProcessStartInfo info = new ProcessStartInfo("python3", "-c \"import os,tty;m,s=os.openpty();tty.setraw(s);" +
+                    "os.symlink(os.ttyname(s),'COM4');print('ready',flush=True);" +
+                    "[os.write(m,b'$GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,*47') for _ in iter(lambda:os.read(m,99),b'')]\"");
+                info.WorkingDirectory = desk.Folder;
+                info.UseShellExecute = false;
+                info.RedirectStandardOutput = true;
+                using (Process gps = Process.Start(info))
+                {
+                    gps.StandardOutput.ReadLine();
+                    desk.Start("COM4", "COM7");
+                    gps.Kill();
+                }
+                Assert.AreEqual("COM7", Class_Functions.m_PortName);
+                Assert.IsEmpty(desk.Boxes);
             }
             using (Desk desk = new Desk())
             {
