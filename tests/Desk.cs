@@ -57,15 +57,21 @@ namespace D_Meter.Tests
         {
             File.WriteAllText(Path.Combine(Folder, "meter.dat"), Sample);
             string script = Path.Combine(Path.GetDirectoryName(typeof(Desk).Assembly.Location), "..", "stubs", "dmeter.py");
-            ProcessStartInfo info = new ProcessStartInfo("python3", "-u \"" + script + "\" " + port + " meter.dat " + options);
-            info.WorkingDirectory = Folder;
-            info.UseShellExecute = false;
-            info.RedirectStandardOutput = true;
-            m_Meter = Process.Start(info);
+            m_Meter = StartDevice("-u \"" + script + "\" " + port + " meter.dat " + options);
             m_Meter.OutputDataReceived += (s, e) => { lock (m_MeterLog) m_MeterLog.AppendLine(e.Data); };
             m_Meter.BeginOutputReadLine();
             if (!Wait(() => MeterLog.Contains("ready"), 10))
                 throw new InvalidOperationException("the meter's stand-in did not start");
+        }
+
+        /// <summary>Starts python3 with the arguments in the working folder, its output redirected.</summary>
+        public Process StartDevice(string arguments)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("python3", arguments);
+            info.WorkingDirectory = Folder;
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            return Process.Start(info);
         }
 
         public string MeterLog

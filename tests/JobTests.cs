@@ -62,13 +62,9 @@ namespace D_Meter.Tests
             {
                 // The port tried first holds a GPS receiver, which answers with a sentence longer
                 // than the 20 bytes that the handshake keeps; the search goes on to the meter.
-                ProcessStartInfo info = new ProcessStartInfo("python3", "-c \"import os,tty;m,s=os.openpty();tty.setraw(s);" +
+                using (Process gps = desk.StartDevice("-c \"import os,tty;m,s=os.openpty();tty.setraw(s);" +
                     "os.symlink(os.ttyname(s),'COM4');print('ready',flush=True);" +
-                    "[os.write(m,b'$GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,*47') for _ in iter(lambda:os.read(m,99),b'')]\"");
-                info.WorkingDirectory = desk.Folder;
-                info.UseShellExecute = false;
-                info.RedirectStandardOutput = true;
-                using (Process gps = Process.Start(info))
+                    "[os.write(m,b'$GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,*47') for _ in iter(lambda:os.read(m,99),b'')]\""))
                 {
                     gps.StandardOutput.ReadLine();
                     desk.Start("COM4", "COM7");
