@@ -57,10 +57,10 @@ namespace D_Meter
         //D_MeterCtrl
 
         //ステップ
-        public const byte STEP_DATA_READ_SND_C = 0x000;         //データ読み込みコマンド送信
         /// <summary>
         /// Step numbers must stay distinct from each other and from STEP_WAIT_C (99).
         /// </summary>
+        public const byte STEP_DATA_READ_SND_C = 0x000;         //データ読み込みコマンド送信
         public const byte STEP_DATA_READ_EXE_C = 0x001;         //受信処理実行
         public const byte STEP_DATA_READ_RES_C = 0x002;         //上位へ応答待ち
         public const byte STEP_DATA_DELT_SND_C = 0x003;         //消去コマンド送信
@@ -72,11 +72,11 @@ namespace D_Meter
         public const byte STEP_WAIT_C = 99;
 
         //結果
-        public const byte RES_NG_C = 0;
         /// <summary>
         /// Result codes 0 to 2 and error codes from 10 upward do not overlap, so one byte can carry
         /// either.
         /// </summary>
+        public const byte RES_NG_C = 0;
         public const byte RES_OK_C = 1;
         public const byte RES_CONT_C = 2;
 
@@ -89,11 +89,11 @@ namespace D_Meter
         public const byte ERR_FORMAT_ERR_C = 15;            //フォーマット不正
         public const byte ERR_BUSY_C = 16;                  //送受信処理中
 
+        public const int RYO_BUF_SIZE_C = 1024;     //16進数で計算 ほぼ4ページ相当(1021+HeaderAndFooter)
+        public const int BUFF_MAX_SIZE_C = 8192;    //M1B-CのROM容量
         /// <summary>
         /// RECV_BUF_SIZE_C matches the 8192-byte ReadBufferSize set in ComOpen.
         /// </summary>
-        public const int RYO_BUF_SIZE_C = 1024;     //16進数で計算 ほぼ4ページ相当(1021+HeaderAndFooter)
-        public const int BUFF_MAX_SIZE_C = 8192;    //M1B-CのROM容量
         public const int RECV_BUF_SIZE_C = 8192;    //M1B-CのROM容量
 
         public const byte FALSE_C = 0x00;

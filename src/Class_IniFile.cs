@@ -45,12 +45,12 @@ namespace D_Meter
             string lpString,
             string lpFileName);
 
+        public static String PathName { get; set; }
+
         /// <summary>
         /// ComName is also compared with the current port on exit to decide whether the ini file
         /// must be rewritten.
         /// </summary>
-        public static String PathName { get; set; }
-
         public static String ComName { get; set; }
         
         /// <summary>
