@@ -25,15 +25,15 @@ namespace D_Meter
             {
                 // Line settings are fixed at 19200 baud, 8 data bits, no parity, one stop bit; the
                 // instrument must use the same framing or bytes arrive garbled.
-                int baudRate = 19200;
+                int baudRate = Class_Def.B_19200_C;
                 Parity parity = System.IO.Ports.Parity.None;
-                int dataBits = 8;
+                int dataBits = Class_Def.BIT8_C;
                 StopBits stopBits = System.IO.Ports.StopBits.One;
                 m_ComPort = new SerialPort(_PortName, baudRate, parity, dataBits, stopBits);
                 if (m_ComPort != null)
                 {
                     // シリアルポートに関する初期化
-                    m_ComPort.ReadBufferSize = 8192;						/* 受信バッファ サイズ */
+                    m_ComPort.ReadBufferSize = Class_Def.RECV_BUF_SIZE_C;						/* 受信バッファ サイズ */
 
                     // DTR, RTS and handshaking are all off, so flow depends on neither control
                     // line.
@@ -50,17 +50,17 @@ namespace D_Meter
                     {
                         m_ComPort.ReadTimeout = 2000;								/* 受信タイムアウト時間 */
                         m_ComPort.WriteTimeout = 2000;								/* 送信タイムアウト時間 */
-                        m_PortEnable = 1;
+                        m_PortEnable = Class_Def.OPEN_C;
                         return (Class_Def.OPEN_C);
                     }
                     else
                     {
-                        m_PortEnable = 0;
+                        m_PortEnable = Class_Def.CLOSE_C;
                     }
                 }
                 else
                 {
-                    m_PortEnable = 0;
+                    m_PortEnable = Class_Def.CLOSE_C;
                 }
             }
             catch (Exception ex)
@@ -155,10 +155,10 @@ namespace D_Meter
             {
                 // Closing is skipped unless ComOpen succeeded, so calling this twice or before
                 // opening does nothing.
-                if (m_PortEnable == 1)
+                if (m_PortEnable == Class_Def.OPEN_C)
                 {
                     m_ComPort.Close();
-                    m_PortEnable = 0;
+                    m_PortEnable = Class_Def.CLOSE_C;
                 }
             }
             catch (Exception ex)

@@ -42,12 +42,12 @@ namespace D_Meter
         //"System.ini"
         public const string SYSTEM_FILE_NAME_C = "System.ini";
         /// <summary>
-        /// This name is defined alongside the ini keys but is not read from System.ini.
+        /// The device description that AutoComOpen tries first; it is not read from System.ini.
         /// </summary>
         public const string SILICON_LAB_NAME_C = "Silicon Labs CP210x";
         /// <summary>
-        /// Section and key names for System.ini; Form_Main writes the default file with the same
-        /// names, so both sides must change together.
+        /// Section and key names for System.ini, read by loadIniFile and written by Form_Main and
+        /// Form_Read.
         /// </summary>
         public const string PATH_SECTION_NAME_C = "DATA_FILE_PATH";
         public const string PATH_KEY_NAME_C = "PATH";

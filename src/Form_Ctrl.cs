@@ -34,21 +34,21 @@ namespace D_Meter
             if( m.Msg == Class_Def.WM_SYSCOMMAND )
             {
                 // 閉じる指示(SC_CLOSE)?
-                if( m.WParam.ToInt32() == 0xF060 )
+                if( m.WParam.ToInt32() == Class_Def.SC_CLOSE )
                     return;
             }
 
             // アプリケーションで使用するWindowメッセージ
-            if( (m.Msg >= Class_Def.WM_USER) && (m.Msg <= (Class_Def.WM_USER+0x100)) )
+            if( (m.Msg >= Class_Def.WM_USER) && (m.Msg <= Class_Def.MES_RANG_MAX_C) )
             {
                 switch( m.Msg )
                 {
                     // ***** SendMessageWの発行を受けたらData Readシーケンス開始
-                    case 0x400:     // データリード要求
+                    case Class_Def.REQ_DATA_READ_C:     // データリード要求
                         PROC_Req_Data_Read(m);
                         break;
 
-                    case 0x450:     // データ消去要求
+                    case Class_Def.REQ_DATA_DELETE_C:     // データ消去要求
                         PROC_Req_Data_Delete(m);
                         // A delete request that arrives through SendMessage hands 100 back to the
                         // sender as the call's result. The actual outcome comes later as
@@ -57,15 +57,15 @@ namespace D_Meter
                         break;
 
                     // ***** ステータスリード処理
-                    case 0x470:     // ステータス要求
+                    case Class_Def.REQ_CTRL_STS_C:     // ステータス要求
                         PROC_Req_Status_Read(m);
                         break;
 
-                    case 0x472:     // 終了要求
+                    case Class_Def.REQ_CLASS_EXIT_C:     // 終了要求
                         PROC_Req_Exit(m);
                         break;
 
-                    case 0x404:     // データライト要求
+                    case Class_Def.REQ_DATA_WRITE_C:     // データライト要求
                         PROC_Req_Data_Write();
                         break;
                     default:
@@ -88,14 +88,14 @@ namespace D_Meter
         /// are accepted only while it is 99, and the status request reports this value as it
         /// stands.
         /// </summary>
-        private int m_StepNo = 99;
+        private int m_StepNo = Class_Def.STEP_WAIT_C;
 
         // ***** リードバッファ *****
         // STX..ETX 
-        public byte[] m_RdData = new byte[8192];
+        public byte[] m_RdData = new byte[Class_Def.BUFF_MAX_SIZE_C];
 
         // ***** COM受信バッファ *****
-        private byte[] m_TmpRdData = new byte[8192];
+        private byte[] m_TmpRdData = new byte[Class_Def.RECV_BUF_SIZE_C];
 
         // ***** PickUpDataにてデータ抽出 *****
         private int m_RdPtr = 0;
@@ -104,17 +104,17 @@ namespace D_Meter
         /// The exit handshake uses this flag: WorkThread sets it to 1 while running, the exit
         /// request sets it to 0, and the thread writes 99 as its last act.
         /// </summary>
-        private byte m_ThRunFlg = 0;
+        private byte m_ThRunFlg = Class_Def.FALSE_C;
 
         // ***** 各種時間用タイマー (updateはTick毎に実施) *****
-        private long[] m_CtlTimer = new long[10];
+        private long[] m_CtlTimer = new long[Class_Def.TIMER_MAX_C];
         private System.Timers.Timer m_SystemTimer = new System.Timers.Timer();
 
         // ***** データ取得要求元 *****
         private IntPtr m_Read_hWnd_Save= default(IntPtr);
         private IntPtr m_Del_hWnd_Save = default(IntPtr);
 
-        private System.Windows.Forms.CheckBox[] ChkBoxArray = new System.Windows.Forms.CheckBox[10];          // チェックボックス
+        private System.Windows.Forms.CheckBox[] ChkBoxArray = new System.Windows.Forms.CheckBox[Class_Def.MEM_MAX_BLK_C];          // チェックボックス
 
 
         #region ----- 外部参照用関数 -----
@@ -152,7 +152,7 @@ namespace D_Meter
         private void Form_Ctrl_Load(object sender, EventArgs e)
         {
             // ***** ステータス初期化 *****
-            Interlocked.Exchange(ref m_StepNo, 99);
+            Interlocked.Exchange(ref m_StepNo, Class_Def.STEP_WAIT_C);
 
             // ***** シーケンス制御用スレッド起動 *****
             m_WorkSd = new Thread(new ThreadStart(this.WorkThread));
@@ -189,7 +189,7 @@ namespace D_Meter
                 uint wParam = (uint)Class_Def.ERR_PORT_USED_C;
                 uint lParam = (uint)this.Handle;
                 int Rtn = Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam);
-                if( Rtn != 1 )
+                if( Rtn != Class_Functions.RC_POST_OK )
                 {
                     Class_Functions.MyErrMesBox("エラー送信でエラーが発生しました。", "[Retry Error]");
                     return;
@@ -237,7 +237,7 @@ namespace D_Meter
 
                 for( i = 0; i < DevNameBt.Length; i++ )
                 {
-                    Index = DevNameBt[i].IndexOf("Silicon Labs CP210x");
+                    Index = DevNameBt[i].IndexOf(Class_Def.SILICON_LAB_NAME_C);
                     if( Index >= 0 )
                     {
                         if( (ComName = GetComName(DevNameBt[i])) != null )
@@ -304,7 +304,7 @@ namespace D_Meter
         // ******************************************
         private int ManualComOpen(string _ComName)
         {
-            if( m_cCom.ComOpen(_ComName) == 1 )
+            if( m_cCom.ComOpen(_ComName) == Class_Def.OPEN_C )
             {
                 // (ここからJIGチェック)
                 if( CertificateCheck() == 0 )
@@ -341,7 +341,7 @@ namespace D_Meter
 
             // ***** コマンド作成 *****
             SndBf[0] = Class_Def.STX_C;
-            SndBf[1] = 0x01;
+            SndBf[1] = Class_Def.CMD_CERTIFICATE_C;
             SndBf[2] = Class_Def.ETX_C;
 
             // ***** 送信 *****
@@ -350,13 +350,13 @@ namespace D_Meter
                 return 0;
             }
 
-            TimerSet(1, 20);
+            TimerSet(Class_Def.TM_CERTIFICATE_INDX_C, Class_Def.TM_VAL_2SEC);
 
             // The loop polls the port with no sleep. Only the timer tick ends it if the expected
             // reply never arrives.
             while( true )
             {
-                if( (Time = TimerRead(1)) == 0 )
+                if( (Time = TimerRead(Class_Def.TM_CERTIFICATE_INDX_C)) == 0 )
                 {
                     break;
                 }
@@ -373,7 +373,7 @@ namespace D_Meter
                     // different reply do not shift the check, and those past RxBf's end are dropped.
                     if( TimeOut >= 4 )
                     {
-                        if( RxBf[0] == 2 && RxBf[1] == 0x55 && RxBf[2] == 0xAA && RxBf[3] == 3 )
+                        if( RxBf[0] == Class_Def.STX_C && RxBf[1] == Class_Def.RECV_CERTIFICATE1_C && RxBf[2] == Class_Def.RECV_CERTIFICATE2_C && RxBf[3] == Class_Def.ETX_C )
                         {
                             return 1;
                         }
@@ -448,13 +448,13 @@ namespace D_Meter
             m_SystemTimer.Elapsed -= new System.Timers.ElapsedEventHandler(OnElapsedTimersTimer);
 
             // ***** ワークスレッド終了 *****
-            if( m_ThRunFlg == 1 )
+            if( m_ThRunFlg == Class_Def.TRUE_C )
             {
                 // ***** ワークスレッド終了 *****
-                m_ThRunFlg = 0;
+                m_ThRunFlg = Class_Def.FALSE_C;
                 // Waits for WorkThread to finish its current pass and write 99. A pass sleeps 300
                 // ms, so this can take one 300 ms cycle or more.
-                while( m_ThRunFlg != 99 )
+                while( m_ThRunFlg != Class_Def.FINISH_C )
                 {
                     Thread.Sleep(300);
                 }
@@ -463,7 +463,7 @@ namespace D_Meter
             // ***** COMポートClose *****
             if( m_cCom != null )
             {
-                if(m_cCom.m_PortEnable == 1)
+                if(m_cCom.m_PortEnable == Class_Def.OPEN_C)
                 {
                     // The port is closed only after the thread has stopped, so the port is never
                     // closed while a sequence is using it.
@@ -489,7 +489,7 @@ namespace D_Meter
                 // ****************************************
                 // 通信ポートを確認
                 // ****************************************
-                if (m_cCom.m_PortEnable == 0)
+                if (m_cCom.m_PortEnable == Class_Def.CLOSE_C)
                 {
                     if( AutoComOpen() == 0 )
                     {
@@ -498,7 +498,7 @@ namespace D_Meter
                         Msg = (uint)Class_Def.RES_DATA_READ_C;
                         wParam = (uint)Class_Def.ERR_PORT_NOT_OPEN_C;
                         lParam = (uint)this.Handle;
-                        if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                        if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                         {
                             Class_Functions.MyErrMesBox("データリード応答送信(Port Not Open)でエラーが発生しました。", "[Retry Error]");
                             return;
@@ -511,14 +511,14 @@ namespace D_Meter
                 // ****************************************
                 // Sequence Process
                 // ****************************************
-                if (m_StepNo != 99)
+                if (m_StepNo != Class_Def.STEP_WAIT_C)
                 {
                     // ***** Seqシーケンス走行中は洗濯出来ませんを返す *****
                     hWnd = _m.LParam;
                     Msg = (uint)Class_Def.RES_DATA_READ_C;
                     wParam = (uint)Class_Def.ERR_BUSY_C;
                     lParam = 0;
-                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                     {
                         Class_Functions.MyErrMesBox("データリード応答送信(Seq. Busy)でエラーが発生しました。", "[Retry Error]");
                         return;
@@ -532,7 +532,7 @@ namespace D_Meter
                     // ************************
                     // ***** Start Sequence 
                     // ************************
-                    Interlocked.Exchange(ref m_StepNo, 0);
+                    Interlocked.Exchange(ref m_StepNo, Class_Def.STEP_DATA_READ_SND_C);
                 }
 
                 #endregion
@@ -560,14 +560,14 @@ namespace D_Meter
                 // ****************************************
                 // Sequence Process
                 // ****************************************
-                if (m_StepNo != 99)
+                if (m_StepNo != Class_Def.STEP_WAIT_C)
                 {
                     // ***** Seqシーケンス走行中は洗濯出来ませんを返す *****
                     hWnd = _m.LParam;
                     Msg = (uint)Class_Def.RES_DATA_DELETE_C;
                     wParam = (uint)Class_Def.ERR_BUSY_C;
                     lParam = (uint)this.Handle;
-                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                     {
                         Class_Functions.MyErrMesBox("データ消去応答送信(Seq. Busy)でエラーが発生しました。", "[Retry Error]");
                         return;
@@ -581,7 +581,7 @@ namespace D_Meter
                     // ************************
                     // ***** Start Sequence 
                     // ************************
-                    Interlocked.Exchange(ref m_StepNo, 3);
+                    Interlocked.Exchange(ref m_StepNo, Class_Def.STEP_DATA_DELT_SND_C);
                 }
             }
             catch (System.Exception Err)
@@ -607,7 +607,7 @@ namespace D_Meter
                 uint Msg = (uint)Class_Def.RES_CTRL_STS_C;
                 uint wParam = (uint)m_StepNo;
                 uint lParam = (uint)this.Handle;
-                if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                 {
                     Class_Functions.MyErrMesBox("ステータス応答送信でエラーが発生しました。", "[Retry Error]");
                     return;
@@ -647,7 +647,7 @@ namespace D_Meter
                 ChkBoxSet();
 
                 // ***** 書き込みをするブロックを確認		*****
-                for (i = 0; i < 10; i++)
+                for (i = 0; i < Class_Def.MEM_MAX_BLK_C; i++)
                 {
                     if (ChkBoxArray[i].Checked == true)
                     {
@@ -657,14 +657,14 @@ namespace D_Meter
                         break;
                     }
                 }
-                // The loop reaches 10 only when no box is checked.
-                if (i == 10)
+                // The loop reaches MEM_MAX_BLK_C only when no box is checked.
+                if (i == Class_Def.MEM_MAX_BLK_C)
                 {
                     MessageBox.Show("チェックがありません。");
                     return;
                 }
                 // ***** Seqシーケンス走行中はポートを使わない *****
-                if (m_StepNo != 99)
+                if (m_StepNo != Class_Def.STEP_WAIT_C)
                 {
                     MessageBox.Show("失敗しました");
                     return;
@@ -676,7 +676,7 @@ namespace D_Meter
 
                 // ***** コマンド作成 *****
                 SndBf[0] = Class_Def.STX_C;
-                SndBf[1] = 0x30;
+                SndBf[1] = Class_Def.CMD_WRITE_C;
                 // ***** ブロック番号 *****
                 SndBf[2] = (byte)i;
                 SndBf[3] = Class_Def.ETX_C;
@@ -687,13 +687,13 @@ namespace D_Meter
                 }
 
                 // 参考に推測値50Tick(100mSec単位)でTimerｦ掛ける
-                TimerSet(0, 50);
+                TimerSet(Class_Def.TM_INDX_RECV_C, Class_Def.TM_VAL_5SEC);
 
                 int _ret;
                 while (true)
                 {
                     // ***** リードタイマー待ち *****
-                    if (TimerRead(0) == 0)
+                    if (TimerRead(Class_Def.TM_INDX_RECV_C) == 0)
                     {
                         _ret = 0;
                         break;
@@ -709,13 +709,13 @@ namespace D_Meter
                         if (TimeOut >= 4)
                         {
                             // ***** NG *****
-                            if (RxBf[0] == 2 && RxBf[1] == 'N' && RxBf[2] == 'G' && RxBf[3] == 3)
+                            if (RxBf[0] == Class_Def.STX_C && RxBf[1] == 'N' && RxBf[2] == 'G' && RxBf[3] == Class_Def.ETX_C)
                             {
                                 _ret = 0;
                                 break;
                             }
                             // ***** OK *****
-                            if (RxBf[0] == 2 && RxBf[1] == 'O' && RxBf[2] == 'K' && RxBf[3] == 3)
+                            if (RxBf[0] == Class_Def.STX_C && RxBf[1] == 'O' && RxBf[2] == 'K' && RxBf[3] == Class_Def.ETX_C)
                             {
                                 _ret = 1;
                                 break;
@@ -749,71 +749,71 @@ namespace D_Meter
         {
             byte ret = 0;
 
-            m_ThRunFlg = 1;
+            m_ThRunFlg = Class_Def.TRUE_C;
             // ***** (ここまでWork thread Init) *****
-            while( m_ThRunFlg == 1)
+            while( m_ThRunFlg == Class_Def.TRUE_C)
             {
                 switch (m_StepNo)
                 {
                     // ******************************************
                     // Data Read開始
                     // ******************************************
-                    case 0:
-                        if (DataReadCmdSend() == 1)
+                    case Class_Def.STEP_DATA_READ_SND_C:
+                        if (DataReadCmdSend() == Class_Def.TRUE_C)
                         {
-                            Interlocked.Exchange(ref m_StepNo, 1);
+                            Interlocked.Exchange(ref m_StepNo, Class_Def.STEP_DATA_READ_EXE_C);
                         }
                         else
                         {
-                            Interlocked.Exchange(ref m_StepNo, 99);
+                            Interlocked.Exchange(ref m_StepNo, Class_Def.STEP_WAIT_C);
                         }
                         break;
                     // ******************************************
                     // Data Read取得
                     // ******************************************
-                    case 1:
-                        if ((ret = DataReadExe()) == 1)
+                    case Class_Def.STEP_DATA_READ_EXE_C:
+                        if ((ret = DataReadExe()) == Class_Def.RES_OK_C)
                         {
-                            Interlocked.Exchange(ref m_StepNo, 99);
+                            Interlocked.Exchange(ref m_StepNo, Class_Def.STEP_WAIT_C);
                         }
-                        else if (ret == 2)
+                        else if (ret == Class_Def.RES_CONT_C)
                         {
                             // continue Data Read
                         }
                         else
                         {
-                            Interlocked.Exchange(ref m_StepNo, 99);
+                            Interlocked.Exchange(ref m_StepNo, Class_Def.STEP_WAIT_C);
                         }
 
                         break;
                     // ******************************************
                     // Data Delete開始
                     // ******************************************
-                    case 3:
+                    case Class_Def.STEP_DATA_DELT_SND_C:
                         // Whatever the result, the step returns to idle. The requester has already
                         // been answered inside DataDeleteCmdSend.
-                        if (DataDeleteCmdSend() == 1)
+                        if (DataDeleteCmdSend() == Class_Def.TRUE_C)
                         {
                         }
-                        Interlocked.Exchange(ref m_StepNo, 99);
+                        Interlocked.Exchange(ref m_StepNo, Class_Def.STEP_WAIT_C);
                         break;
                     // ******************************************
                     // Data Delete
                     // ******************************************
-                    case 4:
+                    case Class_Def.STEP_DATA_DEL_EXE_C:
 
-                        Interlocked.Exchange(ref m_StepNo, 99);
+                        Interlocked.Exchange(ref m_StepNo, Class_Def.STEP_WAIT_C);
                         break;
                     // ******************************************
                     //  待機
                     // ******************************************
-                    case 99:
+                    case Class_Def.STEP_WAIT_C:
                         // ***** なにもしない *****
                         break;
                     // ******************************************
                     //  起動からの初回動作
                     // ******************************************
-                    case 2:
+                    case Class_Def.STEP_DATA_READ_RES_C:
                         // ***** なにもしない *****
                         break;
                     default:
@@ -824,7 +824,7 @@ namespace D_Meter
             }
             // ***** (ここからWork thread Term) *****
             // ***** 終了フラグをセットしてスレッド終了 *****
-            m_ThRunFlg = 99;
+            m_ThRunFlg = Class_Def.FINISH_C;
             return;
         }
 
@@ -836,7 +836,7 @@ namespace D_Meter
             uint Msg, wParam;
             uint lParam;
             IntPtr hWnd;
-            byte Rtn = 1;
+            byte Rtn = Class_Def.TRUE_C;
 
             try
             {
@@ -850,7 +850,7 @@ namespace D_Meter
                 // starts from 0.
                 m_RdPtr = 0;
                 m_StxDetectFlg = 0;
-                for (int i = 0; i < 8192; i++)
+                for (int i = 0; i < Class_Def.BUFF_MAX_SIZE_C; i++)
                 {
                     m_RdData[i] = 0;
                 }
@@ -859,7 +859,7 @@ namespace D_Meter
 
                 // ***** コマンド作成 *****
                 SndBf[0] = Class_Def.STX_C;
-                SndBf[1] = 0x10;
+                SndBf[1] = Class_Def.CMD_READ_DATA_C;
                 SndBf[2] = Class_Def.ETX_C;
 
                 if (m_cCom.ComSend(SndBf, SndBf.Length) == 0)
@@ -869,8 +869,8 @@ namespace D_Meter
                     Msg = (uint)Class_Def.RES_DATA_READ_C;
                     wParam = (uint)Class_Def.ERR_PORT_WRITE_ERR_C;
                     lParam = 0;
-                    Rtn = 0;
-                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    Rtn = Class_Def.FALSE_C;
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                     {
                         Class_Functions.MyErrMesBox("データリード応答送信(Port Send)でエラーが発生しました。", "[Retry Error]");
                         return Rtn;
@@ -879,14 +879,14 @@ namespace D_Meter
                 else
                 {
                     // ***** 戻ってくるまで時間が不明の為テキトウな値指定(50Tick) *****
-                    TimerSet(0, 50);
+                    TimerSet(Class_Def.TM_INDX_RECV_C, Class_Def.TM_VAL_5SEC);
                 }
 
             }
             catch (System.Exception Err)
             {
                 Class_Functions.DebugOut("例外発生 ", Err.Message);
-                Rtn = 0;
+                Rtn = Class_Def.FALSE_C;
             }
             finally
             {
@@ -902,16 +902,16 @@ namespace D_Meter
             uint Msg, wParam;
             uint lParam;
             IntPtr hWnd;
-            byte Rtn = 2;
+            byte Rtn = Class_Def.RES_CONT_C;
             int num = 0;
 
             try
             {
                 // ***** リードタイマー待ち *****
-                if (TimerRead(0) != 0)
+                if (TimerRead(Class_Def.TM_INDX_RECV_C) != 0)
                 {
 
-                    for (int i = 0; i < 8192; i++)
+                    for (int i = 0; i < Class_Def.RECV_BUF_SIZE_C; i++)
                     {
                         m_TmpRdData[i] = 0;
                     }
@@ -920,7 +920,7 @@ namespace D_Meter
                     if ((num = m_cCom.ComRecv(m_TmpRdData)) != 0)
                     {
                         // ***** 次のリードタイミングをセット *****
-                        TimerSet(0, 50);
+                        TimerSet(Class_Def.TM_INDX_RECV_C, Class_Def.TM_VAL_5SEC);
 
                         Rtn = PickUpData(num);
                     }
@@ -934,20 +934,20 @@ namespace D_Meter
                     if (wParam >= 100)
                         wParam = 100;
                     lParam = 0;
-                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                     {
                         Class_Functions.MyErrMesBox("プログレスバー要求送信でエラーが発生しました。", "[Retry Error]");
                     }
 
 
-                    if (Rtn == 1)
+                    if (Rtn == Class_Def.RES_OK_C)
                     {
                         // ***** ProgressBar進捗通知 *****
                         hWnd = m_Read_hWnd_Save;
                         Msg = (uint)Class_Def.RES_PROGRESS_C;
                         wParam = 100;
                         lParam = 0;
-                        if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                        if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                         {
                             Class_Functions.MyErrMesBox("プログレスバー要求送信でエラーが発生しました。", "[Retry Error]");
                         }
@@ -958,7 +958,7 @@ namespace D_Meter
                         Msg = (uint)Class_Def.RES_DATA_READ_C;
                         wParam = (uint)Class_Def.RES_OK_C;
                         lParam = 0;
-                        if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                        if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                         {
                             Class_Functions.MyErrMesBox("ファイル書き込み要求送信でエラーが発生しました。", "[Retry Error]");
                             return Rtn;
@@ -968,13 +968,13 @@ namespace D_Meter
                 }
                 else
                 {
-                    Rtn = 0;
+                    Rtn = Class_Def.RES_NG_C;
                     // ***** 受信した時のために返信 *****
                     hWnd = m_Read_hWnd_Save;
                     Msg = (uint)Class_Def.RES_DATA_READ_C;
                     wParam = (uint)Class_Def.ERR_TIMEOUT_C;
                     lParam = 0;
-                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                     {
                         Class_Functions.MyErrMesBox("ファイル書き込み要求送信でエラーが発生しました。", "[Retry Error]");
                         return Rtn;
@@ -985,7 +985,7 @@ namespace D_Meter
             catch (System.Exception Err)
             {
                 Class_Functions.DebugOut("例外発生 ", Err.Message);
-                Rtn = 0;
+                Rtn = Class_Def.RES_NG_C;
             }
             finally
             {
@@ -1018,11 +1018,11 @@ namespace D_Meter
                 if (m_TmpRdData[i] == Class_Def.ETX_C)
                 {
                     m_RdData[m_RdPtr++] = m_TmpRdData[i];
-                    return 1;
+                    return Class_Def.RES_OK_C;
                 }
                 if (m_StxDetectFlg == 1) m_RdData[m_RdPtr++] = m_TmpRdData[i];
             }
-            return 2;
+            return Class_Def.RES_CONT_C;
         }
         // ******************************************
         //  Data Delete要求シーケンス
@@ -1051,7 +1051,7 @@ namespace D_Meter
 
                 // ***** コマンド作成 *****
                 SndBf[0] = Class_Def.STX_C;
-                SndBf[1] = 0x20;
+                SndBf[1] = Class_Def.CMD_DELETE_C;
                 SndBf[2] = 0;
                 SndBf[3] = Class_Def.ETX_C;
                 i = 0;
@@ -1073,7 +1073,7 @@ namespace D_Meter
                         wParam = (uint)Class_Def.ERR_PORT_WRITE_ERR_C;
                         lParam = 0;
                         Rtn = Class_Def.FALSE_C;
-                        if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                        if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                         {
                             Class_Functions.MyErrMesBox("データ消去応答送信でエラーが発生しました。", "[Retry Error]");
                         }
@@ -1083,7 +1083,7 @@ namespace D_Meter
                     else
                     {
                         // 参考に推測値50Tick(100mSec単位)でTimerｦ掛ける
-                        TimerSet(0, 50);
+                        TimerSet(Class_Def.TM_INDX_RECV_C, Class_Def.TM_VAL_5SEC);
 
                         // j restarts for every block, so each reply is compared from its own first
                         // byte.
@@ -1092,7 +1092,7 @@ namespace D_Meter
                         for (; ; )
                         {
                             // ***** リードタイマー待ち *****
-                            if (TimerRead(0) == 0)
+                            if (TimerRead(Class_Def.TM_INDX_RECV_C) == 0)
                             {
                                 Rtn = Class_Def.FALSE_C;
                                 break;
@@ -1108,13 +1108,13 @@ namespace D_Meter
                                 if (j >= 4)
                                 {
                                     // ***** NG *****
-                                    if (RxBf[0] == 2 && RxBf[1] == 'N' && RxBf[2] == 'G' && RxBf[3] == 3)
+                                    if (RxBf[0] == Class_Def.STX_C && RxBf[1] == 'N' && RxBf[2] == 'G' && RxBf[3] == Class_Def.ETX_C)
                                     {
                                         Rtn = Class_Def.FALSE_C;
                                         break;
                                     }
                                     // ***** OK *****
-                                    if (RxBf[0] == 2 && RxBf[1] == 'O' && RxBf[2] == 'K' && RxBf[3] == 3)
+                                    if (RxBf[0] == Class_Def.STX_C && RxBf[1] == 'O' && RxBf[2] == 'K' && RxBf[3] == Class_Def.ETX_C)
                                     {
                                         Rtn = Class_Def.TRUE_C;
                                         break;
@@ -1127,7 +1127,7 @@ namespace D_Meter
                             break;
                     }
                     i++;
-                    if (i >= 10)
+                    if (i >= Class_Def.MEM_MAX_BLK_C)
                     {
                         break;
                     }
@@ -1143,7 +1143,7 @@ namespace D_Meter
                     // From here Rtn tells only whether the final reply was posted, not whether the
                     // blocks were deleted.
                     Rtn = Class_Def.TRUE_C;
-                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                     {
                         Class_Functions.MyErrMesBox("データ消去応答送信でエラーが発生しました。", "[Retry Error]");
                         Rtn = Class_Def.FALSE_C;
@@ -1157,7 +1157,7 @@ namespace D_Meter
                     wParam = (uint)Class_Def.ERR_NG_C;
                     lParam = 0;
                     Rtn = Class_Def.TRUE_C;
-                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != 1)
+                    if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                     {
                         Class_Functions.MyErrMesBox("データ消去応答送信でエラーが発生しました。", "[Retry Error]");
                         Rtn = Class_Def.FALSE_C;
@@ -1167,7 +1167,7 @@ namespace D_Meter
             catch (System.Exception Err)
             {
                 Class_Functions.DebugOut("例外発生 ", Err.Message);
-                Rtn = 0;
+                Rtn = Class_Def.FALSE_C;
                 // ***** 受信した時のために返信 *****
                 Class_Functions.MyPostMes(m_Del_hWnd_Save, (uint)Class_Def.RES_DATA_DELETE_C, (uint)Class_Def.ERR_NG_C, 0);
             }
@@ -1182,7 +1182,7 @@ namespace D_Meter
         // ******************************************
         bool TimerSet(int _index, long _Time)
         {
-            if (_index >= 10)
+            if (_index >= Class_Def.TIMER_MAX_C)
             {
                 return false;
             }
@@ -1194,7 +1194,7 @@ namespace D_Meter
         // ******************************************
         long TimerRead(int _index)
         {
-            if (_index >= 10)
+            if (_index >= Class_Def.TIMER_MAX_C)
             {
                 return 0;
             }
@@ -1209,7 +1209,7 @@ namespace D_Meter
         {
             try
             {
-                for (int i = 0; i < 10; i++)
+                for (int i = 0; i < Class_Def.TIMER_MAX_C; i++)
                 {
                     if (m_CtlTimer[i] != 0)
                     {

@@ -18,7 +18,7 @@ namespace D_Meter
         /// Raw reply from the meter, read as ASCII and split on commas; a producer must fill it
         /// before requesting a write.
         /// </summary>
-        public byte[] m_FcWrData = new byte[8192];
+        public byte[] m_FcWrData = new byte[Class_Def.BUFF_MAX_SIZE_C];
         /// <summary>
         /// An empty name makes every write request answer with an error without touching any file.
         /// </summary>
@@ -52,7 +52,7 @@ namespace D_Meter
                 System.Windows.Forms.CreateParams cp = base.CreateParams;
 
                 // 拡張ウィンドウ スタイルの指定
-                cp.ExStyle = (0x00000080); // WS_EX_TOOLWINDOW
+                cp.ExStyle = (int)Class_Functions.WinExValType.WS_EX_TOOLWINDOW;
 
                 // ウィンドウ スタイルの指定
                 cp.Style = unchecked((int)(

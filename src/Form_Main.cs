@@ -137,13 +137,13 @@ namespace D_Meter
                         StrValue = "[" + Class_Def.PATH_SECTION_NAME_C + "]";
                         hFile.WriteLine(StrValue);
 
-                        StrValue = "PATH=" + Class_Functions.m_Folder;
+                        StrValue = Class_Def.PATH_KEY_NAME_C + "=" + Class_Functions.m_Folder;
                         hFile.WriteLine(StrValue);
 
                         StrValue = "[" + Class_Def.COM_SECTION_NAME_C + "]";
                         hFile.WriteLine(StrValue);
 
-                        StrValue = "NAME=" + Class_Functions.m_PortName;
+                        StrValue = Class_Def.COM_KEY_NAME_C + "=" + Class_Functions.m_PortName;
                         hFile.WriteLine(StrValue);
 
                     }

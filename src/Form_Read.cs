@@ -64,29 +64,30 @@ namespace D_Meter
                     // 何もしない
                     return;
                 }
-                else if ((m.Msg >= Class_Def.WM_USER) && (m.Msg < 1280))
+                else if ((m.Msg >= Class_Def.WM_USER) && (m.Msg < Class_Def.MES_RANG_MAX_C))
                 {
                     switch (m.Msg)
                     {
-                        // This is the reply to the 1024 read request posted by Bt_Save_Click.
-                        case 1025:
+                        // This is the reply to the REQ_DATA_READ_C request posted by Bt_Save_Click.
+                        case Class_Def.RES_DATA_READ_C:
                             PROC_Res_ReadData(m);
                             break;
 
-                        // This is the reply to the 1026 write request posted by PROC_Res_ReadData.
-                        case 1027:
+                        // This is the reply to the REQ_FILE_WRITE_C request posted by
+                        // PROC_Res_ReadData.
+                        case Class_Def.RES_FILE_WRITE_C:
                             PROC_Res_FileWrite(m);
                             break;
 
                         // This is accepted with no action, so it does not reach the error box
                         // below.
-                        case 1137:
+                        case Class_Def.RES_CTRL_STS_C:
                             break;
 
                         // WParam must lie within the bar's Minimum..Maximum, which the designer
                         // leaves at 0..100. Otherwise the setter throws and the catch below only
                         // logs it.
-                        case 1029:
+                        case Class_Def.RES_PROGRESS_C:
                             int iLvlMeter;
                             iLvlMeter = (int)m.WParam;
                             this.progressBar1.Value = iLvlMeter;
@@ -128,15 +129,15 @@ namespace D_Meter
                 iState = (int)_m.WParam;
                 switch (iState)
                 {
-                    case 1:
+                    case Class_Def.RES_OK_C:
                         // このタイミングでファイル書込み要求
                         m_fFile.m_FcFileName = this.TB_Folder.Text + "\\" + this.Tb_FileName.Text + ".txt";
                         uint wp, lp;
 
                         // The 8192 readings are copied before the request is posted, so they are
-                        // in place when 1026 is handled. Both buffers need at least 8192 elements,
-                        // or the catch aborts before anything is posted.
-                        for (int iX = 0; iX < 8192; iX++)
+                        // in place when REQ_FILE_WRITE_C is handled. Both buffers need at least 8192
+                        // elements, or the catch aborts before anything is posted.
+                        for (int iX = 0; iX < Class_Def.BUFF_MAX_SIZE_C; iX++)
                         {
                             m_fFile.m_FcWrData[iX] = m_fCtrl.m_RdData[iX];
                         }
@@ -146,46 +147,46 @@ namespace D_Meter
                         // OverflowException if the handle does not fit in 32 bits.
                         lp = (uint)((int)this.Handle);
 
-                        iRet = Class_Functions.MyPostMes(m_fFile.Handle, 1026, wp, lp);
+                        iRet = Class_Functions.MyPostMes(m_fFile.Handle, Class_Def.REQ_FILE_WRITE_C, wp, lp);
                         // Any result other than 1 counts as failure, and the controls stay enabled
                         // so the user can retry.
-                        if (iRet != 1)
+                        if (iRet != Class_Functions.RC_POST_OK)
                         {
                             Class_Functions.MyErrMesBox("ファイル書き込み要求送信でエラーが発生しました。", "[Retry Error]");
                         }
 
                         break;
 
-                    case 16:
+                    case Class_Def.ERR_BUSY_C:
                         Class_Functions.MyErrMesBox("ビジーエラーが発生しました。", "");
                         break;
 
-                    case 10:
+                    case Class_Def.ERR_NG_C:
                         Class_Functions.MyErrMesBox("実行中にエラーが発生しました。", "");
                         break;
 
-                    case 11:
+                    case Class_Def.ERR_PORT_NOT_OPEN_C:
                         Class_Functions.MyErrMesBox("オプトリーフが接続されていません。", "");  
                         break;
 
-                    case 12:
+                    case Class_Def.ERR_PORT_USED_C:
                         Class_Functions.MyErrMesBox("ポートが使用されています。", "");
                         break;
 
-                    case 14:
+                    case Class_Def.ERR_TIMEOUT_C:
                         Class_Functions.MyErrMesBox("受信タイムアウトエラーが発生しました。", "");
                         break;
 
-                    case 15:
+                    case Class_Def.ERR_FORMAT_ERR_C:
                         Class_Functions.MyErrMesBox("受信フォーマットエラーが発生しました。", "");
                         break;
 
-                    case 13:
+                    case Class_Def.ERR_PORT_WRITE_ERR_C:
                         Class_Functions.MyErrMesBox("送信でエラーが発生しました。", "");
                         break;
 
                     // Zero gets its own message. Any code not listed is ignored silently.
-                    case 0:
+                    case Class_Def.RES_NG_C:
                         Class_Functions.MyErrMesBox("Form_Read:PROC_Res_ReadData: 不明な応答(0)が発生しました。", "");
                         break;
                 }
@@ -221,7 +222,7 @@ namespace D_Meter
                 System.Threading.Thread.Sleep(300);
 
                 BtTxt_Enable();
-                if (iState == 1)
+                if (iState == Class_Def.RES_OK_C)
                 {
                     //2020.06.25 データ読込み(DATA_ ** .TXT)成功時、システム情報(System.ini)のデータ保存先(PATH)上書き
                     //保存先が以前のパス(Class_Functions.m_Folder)と異なる場合、更新実施
@@ -230,10 +231,10 @@ namespace D_Meter
                         // System.ini is taken from the process's current directory, which need not
                         // be the executable's folder. The comparison above is exact and
                         // case-sensitive, so a folder that differs only in case is written again.
-                        sIniFile = System.Environment.CurrentDirectory + "\\System.ini";
+                        sIniFile = System.Environment.CurrentDirectory + "\\" + Class_Def.SYSTEM_FILE_NAME_C;
                         Class_Functions.m_Folder = this.TB_Folder.Text;
                         // 前回データ読込み時のデータ保存先フォルダを記憶しておく
-                        Class_IniFile.WriteString("DATA_FILE_PATH", "PATH", this.TB_Folder.Text, 
+                        Class_IniFile.WriteString(Class_Def.PATH_SECTION_NAME_C, Class_Def.PATH_KEY_NAME_C, this.TB_Folder.Text, 
                                 sIniFile);
 
                     }
@@ -266,9 +267,9 @@ namespace D_Meter
         /// Each colour holds at most 1024 readings. A 1025th reading of one colour throws, and
         /// GetRYO_data returns false.
         /// </summary>
-        private int[] m_RedData = new int[1024];
-        private int[] m_YelData = new int[1024];
-        private int[] m_OrgData = new int[1024];
+        private int[] m_RedData = new int[Class_Def.RYO_BUF_SIZE_C];
+        private int[] m_YelData = new int[Class_Def.RYO_BUF_SIZE_C];
+        private int[] m_OrgData = new int[Class_Def.RYO_BUF_SIZE_C];
 
         /// <summary>
         /// Splits the read buffer into red, yellow and orange readings and counts each colour into
@@ -297,7 +298,7 @@ namespace D_Meter
 
                 // The raw arrays and the histograms are cleared on every call because CalHistogram
                 // only ever increments.
-                for (i = 0; i < 1024; i++)
+                for (i = 0; i < Class_Def.RYO_BUF_SIZE_C; i++)
                 {
                     m_RedData[i] = 0;
                     m_YelData[i] = 0;
@@ -526,7 +527,8 @@ namespace D_Meter
         private Button Bt_Exit;
 
         /// <summary>
-        /// The two forms receive the 1024 and 1026 requests posted from this dialog.
+        /// The two forms receive the REQ_DATA_READ_C and REQ_FILE_WRITE_C requests posted from this
+        /// dialog.
         /// </summary>
         public Form_Read(Form_Ctrl _fCtrl, Form_File _fFile)
         {
@@ -562,8 +564,8 @@ namespace D_Meter
         private void Bt_Save_Click(object sender, EventArgs e)
         {
             // Validates the folder and file name, confirms with the user, creates the folder if
-            // asked, then posts the read request. Controls stay disabled until the 1025 reply
-            // re-enables them.
+            // asked, then posts the read request. Controls stay disabled until the RES_DATA_READ_C
+            // reply re-enables them.
             int inRet = 0;
             uint ucWp, ucLp;
 
@@ -685,15 +687,15 @@ namespace D_Meter
                 ucLp = (uint)((int)this.Handle);
 
                 // lParam carries this form's handle, cast the same way as in PROC_Res_ReadData.
-                inRet = Class_Functions.MyPostMes(m_fCtrl.Handle, 1024, ucWp, ucLp);
-                if (inRet != 1)
+                inRet = Class_Functions.MyPostMes(m_fCtrl.Handle, Class_Def.REQ_DATA_READ_C, ucWp, ucLp);
+                if (inRet != Class_Functions.RC_POST_OK)
                 {
                     Class_Functions.MyErrMesBox("データリード要求送信でエラーが発生しました。", "[Retry Error]");
                 }
                 else
                 {
                     // Exit is disabled as well and SC_CLOSE is swallowed, so the dialog cannot
-                    // close until a 1025 reply arrives.
+                    // close until a RES_DATA_READ_C reply arrives.
                     BtTxt_Disable();
                     progressBar1.Value = 0;
                 }
