@@ -59,8 +59,6 @@ namespace D_Meter
         public static int loadIniFile(String _FileName )
         {
             // Never returns 0: every failure throws, so callers see 1 or an exception.
-            int sts = 0;
-
             //ファイルの存在チェック
             if (!File.Exists(_FileName))
             {
@@ -80,8 +78,7 @@ namespace D_Meter
                 throw new Exception(_FileName + "の記述に間違いがあります。");
             }
 
-            sts = 1;
-            return sts;
+            return 1;
         }
         /*============================loadIniFile=============================*/
 
@@ -93,7 +90,7 @@ namespace D_Meter
                 // Values longer than 1023 characters are cut off, since the buffer size includes
                 // the terminating null.
                 StringBuilder stbRet = new StringBuilder(1024);     // 初期値  必要文字数がわからないので適当に1024
-                uint ret = Class_IniFile.GetPrivateProfileString(
+                Class_IniFile.GetPrivateProfileString(
                             lpAppName,
                             lpKeyName,
                             "",             //空文字
@@ -177,18 +174,6 @@ namespace D_Meter
 
                 //カンマで区切る
                 svalues = rc.Split(',');
-
-                //svaluesから要素数確認して安全な件数を知る
-                int max;
-                // max caps at 1000 but is never used; the array is sized from every element.
-                if (svalues.Length > 1000)
-                {
-                    max = 1000;
-                }
-                else
-                {
-                    max = svalues.Length;
-                }
 
                 //svaluesの件数分の配列を確保
                 Array.Resize(ref values, svalues.Length);

@@ -160,7 +160,7 @@ namespace D_Meter
  
             // ***** システムタイマー初期化 *****
             m_SystemTimer.Elapsed += new System.Timers.ElapsedEventHandler(OnElapsedTimersTimer);
-            m_SystemTimer.Interval = (double)100; // 100mSec
+            m_SystemTimer.Interval = 100; // 100mSec
             m_SystemTimer.Start(); // 開始
 
             // The port object must exist before AutoComOpen, which opens and probes ports through
@@ -179,17 +179,16 @@ namespace D_Meter
                                  "Please make sure to turn off the D-Meter\n\r" +
                                  "and reconnect the USB cable.";
 
-                System.Windows.Forms.DialogResult Rslt = System.Windows.Forms.MessageBox.Show(DlgText,
-                                                                                              "接続エラー",
-                                                                                              System.Windows.Forms.MessageBoxButtons.OK,
-                                                                                              System.Windows.Forms.MessageBoxIcon.Error);
+                System.Windows.Forms.MessageBox.Show(DlgText,
+                                                     "接続エラー",
+                                                     System.Windows.Forms.MessageBoxButtons.OK,
+                                                     System.Windows.Forms.MessageBoxIcon.Error);
                 // エラー通知
                 IntPtr hWnd = m_FrmMain.Handle;
-                uint Msg = (uint)Class_Def.REQ_CLASS_ERROR_C;
-                uint wParam = (uint)Class_Def.ERR_PORT_USED_C;
+                uint Msg = Class_Def.REQ_CLASS_ERROR_C;
+                uint wParam = Class_Def.ERR_PORT_USED_C;
                 uint lParam = (uint)this.Handle;
-                int Rtn = Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam);
-                if( Rtn != Class_Functions.RC_POST_OK )
+                if( Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK )
                 {
                     Class_Functions.MyErrMesBox("エラー送信でエラーが発生しました。", "[Retry Error]");
                     return;
@@ -327,7 +326,6 @@ namespace D_Meter
         // ******************************************
         private int CertificateCheck()
         {
-            long Time;
             int Num;
             int TimeOut = 0;
             int j;
@@ -356,7 +354,7 @@ namespace D_Meter
             // reply never arrives.
             while( true )
             {
-                if( (Time = TimerRead(Class_Def.TM_CERTIFICATE_INDX_C)) == 0 )
+                if( TimerRead(Class_Def.TM_CERTIFICATE_INDX_C) == 0 )
                 {
                     break;
                 }
@@ -395,7 +393,6 @@ namespace D_Meter
             int Index;
             string ComName = null;
             string Wk;
-            byte[] ConvBf = new byte[5];
 
             try
             {
@@ -495,8 +492,8 @@ namespace D_Meter
                     {
                         // ***** 受信した時のために返信 *****
                         hWnd = _m.LParam;
-                        Msg = (uint)Class_Def.RES_DATA_READ_C;
-                        wParam = (uint)Class_Def.ERR_PORT_NOT_OPEN_C;
+                        Msg = Class_Def.RES_DATA_READ_C;
+                        wParam = Class_Def.ERR_PORT_NOT_OPEN_C;
                         lParam = (uint)this.Handle;
                         if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                         {
@@ -515,8 +512,8 @@ namespace D_Meter
                 {
                     // ***** Seqシーケンス走行中は洗濯出来ませんを返す *****
                     hWnd = _m.LParam;
-                    Msg = (uint)Class_Def.RES_DATA_READ_C;
-                    wParam = (uint)Class_Def.ERR_BUSY_C;
+                    Msg = Class_Def.RES_DATA_READ_C;
+                    wParam = Class_Def.ERR_BUSY_C;
                     lParam = 0;
                     if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                     {
@@ -564,8 +561,8 @@ namespace D_Meter
                 {
                     // ***** Seqシーケンス走行中は洗濯出来ませんを返す *****
                     hWnd = _m.LParam;
-                    Msg = (uint)Class_Def.RES_DATA_DELETE_C;
-                    wParam = (uint)Class_Def.ERR_BUSY_C;
+                    Msg = Class_Def.RES_DATA_DELETE_C;
+                    wParam = Class_Def.ERR_BUSY_C;
                     lParam = (uint)this.Handle;
                     if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                     {
@@ -604,7 +601,7 @@ namespace D_Meter
             {
                 // ***** Sequence実行状態をレスポンス *****
                 IntPtr hWnd = _m.LParam;
-                uint Msg = (uint)Class_Def.RES_CTRL_STS_C;
+                uint Msg = Class_Def.RES_CTRL_STS_C;
                 uint wParam = (uint)m_StepNo;
                 uint lParam = (uint)this.Handle;
                 if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
@@ -866,8 +863,8 @@ namespace D_Meter
                 {
                     // ***** 受信した時のために返信 *****
                     hWnd = m_Read_hWnd_Save;
-                    Msg = (uint)Class_Def.RES_DATA_READ_C;
-                    wParam = (uint)Class_Def.ERR_PORT_WRITE_ERR_C;
+                    Msg = Class_Def.RES_DATA_READ_C;
+                    wParam = Class_Def.ERR_PORT_WRITE_ERR_C;
                     lParam = 0;
                     Rtn = Class_Def.FALSE_C;
                     if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
@@ -926,7 +923,7 @@ namespace D_Meter
                     }
                     // ***** ProgressBar進捗通知 *****
                     hWnd = m_Read_hWnd_Save;
-                    Msg = (uint)Class_Def.RES_PROGRESS_C;
+                    Msg = Class_Def.RES_PROGRESS_C;
                     // Progress as a percentage of frame bytes, with integer division first. For
                     // example, 2500 bytes gives 2500/100*2 = 50, and 199 bytes gives 2. It reaches
                     // the 100 cap at 5000 bytes.
@@ -944,7 +941,7 @@ namespace D_Meter
                     {
                         // ***** ProgressBar進捗通知 *****
                         hWnd = m_Read_hWnd_Save;
-                        Msg = (uint)Class_Def.RES_PROGRESS_C;
+                        Msg = Class_Def.RES_PROGRESS_C;
                         wParam = 100;
                         lParam = 0;
                         if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
@@ -955,8 +952,8 @@ namespace D_Meter
 
                         // ***** ファイル読み込み要求 *****
                         hWnd = m_Read_hWnd_Save;
-                        Msg = (uint)Class_Def.RES_DATA_READ_C;
-                        wParam = (uint)Class_Def.RES_OK_C;
+                        Msg = Class_Def.RES_DATA_READ_C;
+                        wParam = Class_Def.RES_OK_C;
                         lParam = 0;
                         if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                         {
@@ -971,8 +968,8 @@ namespace D_Meter
                     Rtn = Class_Def.RES_NG_C;
                     // ***** 受信した時のために返信 *****
                     hWnd = m_Read_hWnd_Save;
-                    Msg = (uint)Class_Def.RES_DATA_READ_C;
-                    wParam = (uint)Class_Def.ERR_TIMEOUT_C;
+                    Msg = Class_Def.RES_DATA_READ_C;
+                    wParam = Class_Def.ERR_TIMEOUT_C;
                     lParam = 0;
                     if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
                     {
@@ -1057,8 +1054,6 @@ namespace D_Meter
                 i = 0;
                 for (; ; )
                 {
-                    bool Sel = true;
-
                     // ***** ブロックの番号 *****
                     SndBf[2] = i;
 
@@ -1069,8 +1064,8 @@ namespace D_Meter
                     {
                         // ***** 受信した時のために返信 *****
                         hWnd = m_Del_hWnd_Save;
-                        Msg = (uint)Class_Def.RES_DATA_DELETE_C;
-                        wParam = (uint)Class_Def.ERR_PORT_WRITE_ERR_C;
+                        Msg = Class_Def.RES_DATA_DELETE_C;
+                        wParam = Class_Def.ERR_PORT_WRITE_ERR_C;
                         lParam = 0;
                         Rtn = Class_Def.FALSE_C;
                         if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
@@ -1137,8 +1132,8 @@ namespace D_Meter
                 {
                     // ***** 受信した時のために返信 *****
                     hWnd = m_Del_hWnd_Save;
-                    Msg = (uint)Class_Def.RES_DATA_DELETE_C;
-                    wParam = (uint)Class_Def.RES_OK_C;
+                    Msg = Class_Def.RES_DATA_DELETE_C;
+                    wParam = Class_Def.RES_OK_C;
                     lParam = 0;
                     // From here Rtn tells only whether the final reply was posted, not whether the
                     // blocks were deleted.
@@ -1153,8 +1148,8 @@ namespace D_Meter
                 {
                     // ***** 受信した時のために返信 *****
                     hWnd = m_Del_hWnd_Save;
-                    Msg = (uint)Class_Def.RES_DATA_DELETE_C;
-                    wParam = (uint)Class_Def.ERR_NG_C;
+                    Msg = Class_Def.RES_DATA_DELETE_C;
+                    wParam = Class_Def.ERR_NG_C;
                     lParam = 0;
                     Rtn = Class_Def.TRUE_C;
                     if (Class_Functions.MyPostMes(hWnd, Msg, wParam, lParam) != Class_Functions.RC_POST_OK)
@@ -1169,7 +1164,7 @@ namespace D_Meter
                 Class_Functions.DebugOut("例外発生 ", Err.Message);
                 Rtn = Class_Def.FALSE_C;
                 // ***** 受信した時のために返信 *****
-                Class_Functions.MyPostMes(m_Del_hWnd_Save, (uint)Class_Def.RES_DATA_DELETE_C, (uint)Class_Def.ERR_NG_C, 0);
+                Class_Functions.MyPostMes(m_Del_hWnd_Save, Class_Def.RES_DATA_DELETE_C, Class_Def.ERR_NG_C, 0);
             }
             finally
             {

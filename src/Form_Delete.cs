@@ -37,7 +37,7 @@ namespace D_Meter
 
             // Only messages inside the application's private range are handled here; anything
             // else, including other user messages, falls through to the base procedure.
-            if (m.Msg >= (int)Class_Def.MES_RANG_MIN_C && m.Msg <= (int)Class_Def.MES_RANG_MAX_C)
+            if (m.Msg >= Class_Def.MES_RANG_MIN_C && m.Msg <= Class_Def.MES_RANG_MAX_C)
             {
                 switch (m.Msg)
                 {
@@ -141,7 +141,7 @@ namespace D_Meter
                 uint lCmd = 0;
                 // This dialog's own handle is passed as LParam so the controller knows where to
                 // post the response.
-                uint hWndCaller = (uint)(IntPtr)this.Handle;
+                uint hWndCaller = (uint)this.Handle;
                 int iRet;
 
                 // The post only queues the request; the dialog stays open until the response

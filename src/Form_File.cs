@@ -84,7 +84,7 @@ namespace D_Meter
                 return;
             }
 
-            if (m.Msg >= (int)Class_Def.MES_RANG_MIN_C && m.Msg <= (int)Class_Def.MES_RANG_MAX_C)
+            if (m.Msg >= Class_Def.MES_RANG_MIN_C && m.Msg <= Class_Def.MES_RANG_MAX_C)
             {
                 switch (m.Msg)
                 {
@@ -150,9 +150,9 @@ namespace D_Meter
                 //*****************************
                 //メッセージ送信する
                 //*****************************
-                IntPtr hWnd = (IntPtr)_m.LParam;
+                IntPtr hWnd = _m.LParam;
                 uint lCmd = iRes;
-                uint hWndCaller = (uint)(IntPtr)this.Handle;
+                uint hWndCaller = (uint)this.Handle;
                 int iRet;
 
                 // A response is sent on both success and failure, so the requester is never left

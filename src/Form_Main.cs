@@ -85,7 +85,6 @@ namespace D_Meter
         private void Form_Main_Load(object sender, EventArgs e)
         {
             String FilePath;
-            String StrValue;
             String sFolderPath = null;
             StreamWriter hFile = null;
 
@@ -111,8 +110,7 @@ namespace D_Meter
                 // disables reading and erasing; loadIniFile never returns anything but 1.
                 if (File.Exists(FilePath))
                 {
-                    Int32 err_id = Class_IniFile.loadIniFile(FilePath);
-                    if (err_id == 1)
+                    if (Class_IniFile.loadIniFile(FilePath) == 1)
                     {
                         Class_Functions.m_Folder = Class_IniFile.PathName;
                         Class_Functions.m_PortName = Class_IniFile.ComName;
@@ -134,17 +132,10 @@ namespace D_Meter
                     {
                         hFile = new StreamWriter(FilePath, false, Encoding.GetEncoding("Shift_JIS"));
 
-                        StrValue = "[" + Class_Def.PATH_SECTION_NAME_C + "]";
-                        hFile.WriteLine(StrValue);
-
-                        StrValue = Class_Def.PATH_KEY_NAME_C + "=" + Class_Functions.m_Folder;
-                        hFile.WriteLine(StrValue);
-
-                        StrValue = "[" + Class_Def.COM_SECTION_NAME_C + "]";
-                        hFile.WriteLine(StrValue);
-
-                        StrValue = Class_Def.COM_KEY_NAME_C + "=" + Class_Functions.m_PortName;
-                        hFile.WriteLine(StrValue);
+                        hFile.WriteLine("[" + Class_Def.PATH_SECTION_NAME_C + "]");
+                        hFile.WriteLine(Class_Def.PATH_KEY_NAME_C + "=" + Class_Functions.m_Folder);
+                        hFile.WriteLine("[" + Class_Def.COM_SECTION_NAME_C + "]");
+                        hFile.WriteLine(Class_Def.COM_KEY_NAME_C + "=" + Class_Functions.m_PortName);
 
                     }
                     catch (Exception ex)
@@ -271,7 +262,7 @@ namespace D_Meter
             if (m_fCtrl != null)
             {
                 //指定ウィンドウにメッセージを通知
-                int sts = SendMessage(m_fCtrl.Handle, Class_Def.REQ_CLASS_EXIT_C, wParam, lParam);
+                SendMessage(m_fCtrl.Handle, Class_Def.REQ_CLASS_EXIT_C, wParam, lParam);
             }
 
             wParam = 0;
@@ -280,7 +271,7 @@ namespace D_Meter
             if (m_fFile != null)
             {
                 //指定ウィンドウにメッセージを通知
-                int sts = SendMessage(m_fFile.Handle, Class_Def.REQ_CLASS_EXIT_C, wParam, lParam);
+                SendMessage(m_fFile.Handle, Class_Def.REQ_CLASS_EXIT_C, wParam, lParam);
             }
 
             DialogResult = DialogResult.OK;

@@ -88,9 +88,7 @@ namespace D_Meter
                         // leaves at 0..100. Otherwise the setter throws and the catch below only
                         // logs it.
                         case Class_Def.RES_PROGRESS_C:
-                            int iLvlMeter;
-                            iLvlMeter = (int)m.WParam;
-                            this.progressBar1.Value = iLvlMeter;
+                            this.progressBar1.Value = (int)m.WParam;
                             break;
   
                         default:
