@@ -212,7 +212,7 @@ namespace D_Meter
             string[] DevNameBt = null;
             string[] UsedComName = null;
             
-            int TmpCode = 0;
+            int ComCnt = 0;
 
             try
             {
@@ -229,10 +229,10 @@ namespace D_Meter
                     UsedComName[i] = null;
                 }
 
-                TmpCode = 0;
+                ComCnt = 0;
 
                 // ***** 前回つながっていたCOM PortNameｦ *****
-                UsedComName[TmpCode++] = Class_Functions.m_PortName;
+                UsedComName[ComCnt++] = Class_Functions.m_PortName;
 
                 for( i = 0; i < DevNameBt.Length; i++ )
                 {
@@ -241,7 +241,7 @@ namespace D_Meter
                     {
                         if( (ComName = GetComName(DevNameBt[i])) != null )
                         {
-                            UsedComName[TmpCode++] = ComName;
+                            UsedComName[ComCnt++] = ComName;
                             k = i;
                             break;
                         }
@@ -271,7 +271,7 @@ namespace D_Meter
 
                     if( (ComName = GetComName(DevNameBt[i])) != null )
                     {
-                        UsedComName[TmpCode++] = ComName;
+                        UsedComName[ComCnt++] = ComName;
                     }
                 }
 
@@ -327,7 +327,7 @@ namespace D_Meter
         private int CertificateCheck()
         {
             int Num;
-            int TimeOut = 0;
+            int RxCnt = 0;
             int j;
             byte[] RxBf = new byte[20];
 
@@ -363,13 +363,13 @@ namespace D_Meter
                 if( (Num = m_cCom.ComRecv(m_TmpRdData)) > 0 )
                 {
                     // ***** 受信データ保存 *****
-                    for( j = 0; (j < Num) && (TimeOut < RxBf.Length); j++ )
+                    for( j = 0; (j < Num) && (RxCnt < RxBf.Length); j++ )
                     {
-                        RxBf[TimeOut++] = m_TmpRdData[j];
+                        RxBf[RxCnt++] = m_TmpRdData[j];
                     }
                     // Only the first four bytes collected are compared. Bytes that arrive after a
                     // different reply do not shift the check, and those past RxBf's end are dropped.
-                    if( TimeOut >= 4 )
+                    if( RxCnt >= 4 )
                     {
                         if( RxBf[0] == Class_Def.STX_C && RxBf[1] == Class_Def.RECV_CERTIFICATE1_C && RxBf[2] == Class_Def.RECV_CERTIFICATE2_C && RxBf[3] == Class_Def.ETX_C )
                         {
@@ -633,7 +633,7 @@ namespace D_Meter
         {
             byte[] RxBf = new byte[10];
             int i, j;
-            int TimeOut = 0;
+            int RxCnt = 0;
 
             try
             {
@@ -701,9 +701,9 @@ namespace D_Meter
                     {
                         for (j = 0; j < _ret; j++)
                         {
-                            RxBf[TimeOut++] = m_TmpRdData[j];
+                            RxBf[RxCnt++] = m_TmpRdData[j];
                         }
-                        if (TimeOut >= 4)
+                        if (RxCnt >= 4)
                         {
                             // ***** NG *****
                             if (RxBf[0] == Class_Def.STX_C && RxBf[1] == 'N' && RxBf[2] == 'G' && RxBf[3] == Class_Def.ETX_C)

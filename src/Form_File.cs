@@ -195,7 +195,7 @@ namespace D_Meter
             // Block labels indexed by how many times channel 01 has appeared; the blank entry at
             // index 0 covers readings before the first channel 01, and more than ten blocks
             // overflows this table into the catch.
-            string[] iNo = { " ", "A", "B", "C", "D", "E", "F", "G", "H", "I", "J" };
+            string[] sBlkName = { " ", "A", "B", "C", "D", "E", "F", "G", "H", "I", "J" };
 
             try
             {
@@ -258,7 +258,7 @@ namespace D_Meter
                                 iBlk++;
                             }
                             // For example, the first "01A1234" yields "A,01,A,12.34".
-                            sData = sData + iNo[iBlk] + "," + iChan.ToString("D2") + ",";
+                            sData = sData + sBlkName[iBlk] + "," + iChan.ToString("D2") + ",";
                         }
                         else
                         {
