@@ -8,7 +8,8 @@ using NUnit.Framework;
 
 namespace D_Meter.Tests
 {
-    /// <summary>One test a job, through the program's own forms, messages and the stand-ins.</summary>
+    /// <summary>Start, connect, read, erase, exit and the status request, through the program's own
+    /// forms, messages and the stand-ins.</summary>
     [TestFixture]
     public class JobTests
     {

@@ -6,7 +6,7 @@ using NUnit.Framework;
 
 namespace D_Meter.Tests
 {
-    /// <summary>The rules and error paths that the jobs rest on.</summary>
+    /// <summary>The rules and error paths under reading, writing the file, erasing and loading System.ini.</summary>
     [TestFixture]
     public class RuleTests
     {
