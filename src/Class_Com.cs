@@ -25,11 +25,7 @@ namespace D_Meter
             {
                 // Line settings are fixed at 19200 baud, 8 data bits, no parity, one stop bit; the
                 // instrument must use the same framing or bytes arrive garbled.
-                int baudRate = Class_Def.B_19200_C;
-                Parity parity = System.IO.Ports.Parity.None;
-                int dataBits = Class_Def.BIT8_C;
-                StopBits stopBits = System.IO.Ports.StopBits.One;
-                m_ComPort = new SerialPort(_PortName, baudRate, parity, dataBits, stopBits);
+                m_ComPort = new SerialPort(_PortName, Class_Def.B_19200_C, Parity.None, Class_Def.BIT8_C, StopBits.One);
                 if (m_ComPort != null)
                 {
                     // シリアルポートに関する初期化

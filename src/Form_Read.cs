@@ -141,9 +141,9 @@ namespace D_Meter
                         }
 
                         wp = 0;
-                        // This form's handle travels in lParam. The cast to int throws
+                        // This form's handle travels in lParam. The cast goes through int and throws
                         // OverflowException if the handle does not fit in 32 bits.
-                        lp = (uint)((int)this.Handle);
+                        lp = (uint)this.Handle;
 
                         iRet = Class_Functions.MyPostMes(m_fFile.Handle, Class_Def.REQ_FILE_WRITE_C, wp, lp);
                         // Any result other than 1 counts as failure, and the controls stay enabled
@@ -682,7 +682,7 @@ namespace D_Meter
 
                 // 本体読込操作
                 ucWp = 0;
-                ucLp = (uint)((int)this.Handle);
+                ucLp = (uint)this.Handle;
 
                 // lParam carries this form's handle, cast the same way as in PROC_Res_ReadData.
                 inRet = Class_Functions.MyPostMes(m_fCtrl.Handle, Class_Def.REQ_DATA_READ_C, ucWp, ucLp);
