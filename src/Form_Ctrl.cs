@@ -99,7 +99,7 @@ namespace D_Meter
 
         // ***** PickUpDataにてデータ抽出 *****
         private int m_RdPtr = 0;
-        private byte m_StxDetectFlg = 0;
+        private byte m_StxDetectFlg = Class_Def.FALSE_C;
         /// <summary>
         /// The exit handshake uses this flag: WorkThread sets it to 1 while running, the exit
         /// request sets it to 0, and the thread writes 99 as its last act.
@@ -846,7 +846,7 @@ namespace D_Meter
                 // Reset before sending, so PickUpData starts a fresh frame and the progress figure
                 // starts from 0.
                 m_RdPtr = 0;
-                m_StxDetectFlg = 0;
+                m_StxDetectFlg = Class_Def.FALSE_C;
                 for (int i = 0; i < Class_Def.BUFF_MAX_SIZE_C; i++)
                 {
                     m_RdData[i] = 0;
@@ -1007,7 +1007,7 @@ namespace D_Meter
                 // ***** STX検出可能 *****
                 if (m_TmpRdData[i] == Class_Def.STX_C)
                 {
-                    m_StxDetectFlg = 1;
+                    m_StxDetectFlg = Class_Def.TRUE_C;
                     m_RdPtr = 0;
                     m_RdData[m_RdPtr++] = m_TmpRdData[i];
                     continue;
@@ -1017,7 +1017,7 @@ namespace D_Meter
                     m_RdData[m_RdPtr++] = m_TmpRdData[i];
                     return Class_Def.RES_OK_C;
                 }
-                if (m_StxDetectFlg == 1) m_RdData[m_RdPtr++] = m_TmpRdData[i];
+                if (m_StxDetectFlg == Class_Def.TRUE_C) m_RdData[m_RdPtr++] = m_TmpRdData[i];
             }
             return Class_Def.RES_CONT_C;
         }

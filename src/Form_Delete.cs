@@ -71,7 +71,7 @@ namespace D_Meter
                 // separately as an unknown response.
                 Int32 iRes = (Int32)_m.WParam;
 
-                if (iRes != 0)
+                if (iRes != Class_Def.RES_NG_C)
                 {
                     switch (iRes)
                     {
@@ -80,7 +80,7 @@ namespace D_Meter
                             break;
                         // This case can never match, because a zero result is handled by the else
                         // branch before the switch.
-                        case 0:
+                        case Class_Def.RES_NG_C:
                         case Class_Def.ERR_NG_C:            //エラー終了
                             Class_Functions.MyErrMesBox("実行中にエラーが発生しました。", "");
                             break;

@@ -478,7 +478,7 @@ namespace D_Meter
             return true;
         }
 
-        #region MyRegion
+        #region SCALE
 
         /// <summary>
         /// Edges must ascend and number exactly SCALE_C. Equal neighbours would give a bin that
