@@ -85,19 +85,18 @@ namespace D_Meter.Tests
         }
 
         /// <summary>Shows the main window as the program does; its Load connects to the meter.</summary>
-        public Form_Main Start()
+        public void Start()
         {
             Main = new Form_Main();
             Main.Show();
-            return Main;
         }
 
         /// <summary>Writes System.ini with the port, starts the stand-in with the sample on the meter's port, then the program.</summary>
-        public Form_Main Start(string iniPort, string meterPort, string options = "")
+        public void Start(string iniPort, string meterPort, string options = "")
         {
             WriteIni(Folder, iniPort);
             StartMeter(meterPort, options);
-            return Start();
+            Start();
         }
 
         /// <summary>Steps: open the Read dialog, fill it in and save.</summary>
